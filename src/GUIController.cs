@@ -7,6 +7,229 @@ using ArabicSupport;
 
 public partial class GUIController : MonoBehaviour
 {
+    public static GUIController instance;
+    public static GUIController Instance { get { return instance; } }
+
+    public GameObject cameraGUI, cameraGUI3D, cameraScore, cameraShop, cameraItemBox;
+    private Vector3 cameraShopIniPos;
+    private Blur blurNGUI, blurNGUI3D;
+
+    [Space(10)]
+    public UISlider loadingBar;
+    public UILabel language;
+    public GameObject changeLanguageButton;
+    public GUIWait guiWait;
+    public GameObject panelLoad, panelIni, panelPlayer, panelMission, panelShop, panelPlay, panelSaveMe, panelPause, panelScore;
+    public GameObject panelOptions, panelReward, panelInfoMission, panelInfoRecord, panelNews, panelDialog;
+    public GameObject panelSkin, panelCar, panelUpgrades, panelMissionGP, panelMissionDaily, panelMissionCollect;
+    public GameObject panelCoins, panelBills, panelBuyConsum, panelBuyBox, panelBuyBoxInfo, panelConsumibles;
+
+    [Space(10)]
+    public UILabel dialogTitle, dialogMessage, dialogYes, dialogNo;
+    private int dialogYesAnchorLeft, dialogYesAnchorRight;
+
+    [Space(10)]
+    public TextMesh highscore3D, highscore3D_back;
+    public GameObject mailButton, crossPromotion, facebookButton, twitterButton, googlePlusButton;
+    public GameObject freeBoxButton, freeBoxParentButton, freeBoxParentText, freeBox3D, playLabel;
+    public UILabel freeBoxText;
+    public UILabel facebookRw, twitterRw, googlePlusRw;
+    public GameObject[] banners, bannersBtt;
+    public UILabel[] bannerPrice, banner1Amounts, starterPackAmounts;
+    public string textBuy;
+    public float waitNews;
+    private float timeNews;
+    private bool animIniDone;
+
+    [Space(10)]
+    public GameObject pedestal3D;
+    public GameObject[] skins3D, cars3D, items3D;
+    public UIWidget[] skinsBacks, carsBacks, itemBacks;
+    public GUIGrid gridSkin, gridCar;
+    public Vector2[] skinZoom;
+    public float tSpeed;
+    private float t, openSkinTime, openCarTime;
+    private Vector3 playerRotation;
+    public GameObject buySkinBtt, buyCarBtt, buyUpgradeBtt, buySkinBttActive, buyCarBttActive, buyUpgradeBttActive;
+    public GameObject carSpark, skinSpark, upgradeSpark;
+    public UILabel[] carPrices, skinPrices, carNames, skinNames;
+    public UISprite[] carCoinPrices, carBillPrices, skinCoinPrices, skinBillPrices;
+    public string playerBttSpriteYou, playerBttSpriteUnlock, playerBttSpriteLock;
+    private int carPriceAnchorLeft, carPriceAnchorRight, skinPriceAnchorLeft, skinPriceAnchorRight;
+
+    [Space(10)]
+    public UIButton nitroButton, magnetButton, multScoreButton;
+    public UILabel nitroPrice, magnetPrice, multScorePrice;
+    public UISprite nitroCoinPrice, nitroBillPrice, magnetCoinPrice, magnetBillPrice, multScoreCoinPrice, multScoreBillPrice;
+    public GameObject[] nitroBars, magnetBars, multBars;
+    private int nitroPriceLeft, nitroPriceRight, magnetPriceLeft, magnetPriceRight, multScorePriceLeft, multScorePriceRight;
+    private Color nitroPriceColor, magnetPriceColor, multScorePriceColor;
+
+    [Space(10)]
+    public GameObject buyMissionGpBtt, buyMissionDailyBtt, buyMissionCollectBtt;
+    public GameObject buyMissionGpBttActive, buyMissionDailyBttActive, buyMissionCollectBttActive;
+    public GameObject gpSpark, dailySpark, weeklySpark;
+    public GameObject missionTitleMM, missionTitleTextMM, missionTitleText2MM;
+    public UISprite[] missionStarsMM, backMissionMM, arrowMissionsMM, completeMissionsMM, buyMissionIconsMM;
+    public UISlider progressBarMissionsMM;
+    public UILabel rewardMissionsMM;
+    public UILabel[] buyMissionLabelsMM, numberArrowMissionsMM, buyMissionPrices;
+    public UIButton[] buyMissionButtons;
+    public string arrowCompleteSprite, arrowIncompleteSprite;
+    public GameObject titleDMText;
+    public UILabel symbolDMLabel1, symbolDMLabel2, symbolDMLabel3, symbolDMLabel4, timeDM;
+    public UISprite symbolDMComplete1, symbolDMComplete2, symbolDMComplete3, symbolDMComplete4;
+    public UILabel[] dayDM, rewardDM;
+    public UISprite[] iconDM, completeDM, currentDM, doneDM;
+    public UIWidget rewardDM1_Back, rewardDM2_Back;
+    public GameObject rewardDM1, rewardDM2;
+    public GameObject titleIconCL, titleTextCL, titleDescCL, titleIconCL_3D;
+    public UIWidget titleIconCL_Back;
+    public UILabel timeCL;
+    public UILabel[] amountRewardCL, indCL, amountCL;
+    public UISprite[] completeCL, arrowCL, doneCL, iconCL, rewardCL, rayosCL, incompleteCL;
+    public GameObject[] rewardCL_3D;
+    public UIWidget[] rewardCL_Back;
+    public string arrowCLgreen, arrowCLgray;
+    public Color amountCLcolor;
+
+    [Space(10)]
+    public GameObject buyCoinsBtt, buyBillsBtt, buyConsumBtt, buyBoxBtt;
+    public GameObject buyCoinsBttActive, buyBillsBttActive, buyConsumBttActive, buyBoxBttActive;
+    public GameObject consumSpark, boxSpark, coinSpark, billSpark;
+    public UILabel[] buyCoinsAmount, buyBillsAmount, buyCoinsPrice, buyBillsPrice;
+    public GameObject[] buyCoinsButtons, buyBillsButtons;
+    public UILabel impulsePrice, shieldPrice, fullMultiplyPrice, impulseAmount, shieldAmount, fullMultiplyAmount, boxPrice;
+    public UISprite impulseCoinPrice, impulseBillPrice, shieldCoinPrice, shieldBillPrice;
+    public UISprite fullMultiplyCoinPrice, fullMultiplyBillPrice, boxCoinPrice, boxBillPrice;
+    public UILabel[] totalCoins, totalBills;
+    public UILabel consTotalCoins;
+
+    [Space(10)]
+    public GameObject boxTitle, boxTitleText, box3D;
+    public UIWidget boxBack, boxInfoReward1Back, boxInfoReward2Back, boxInfoReward3Back, boxInfoReward4Back;
+    public GameObject boxInfoReward13D, boxInfoReward13D_2, boxInfoReward13D_3, boxInfoReward13D_4;
+    public GameObject boxInfoReward23D, boxInfoReward33D, boxInfoReward43D, boxInfoReward43D_2;
+    private bool lastPanelIsReward;
+
+    [Space(10)]
+    public GameObject soundOptions, rankingOptions, rateUsOptions, restoreOptions, soundBttMM, soundBttGP;
+    public GameObject restoreButton, restoreLabel, leaderboardText;
+    private float openOptionsTime;
+
+    [Space(10)]
+    public UILabel score, coins, bills, collects, x2score;
+    public GameObject coinIcon, billIcon, collectIcon, billIconSpark, collectIconSpark, goAnim, countDownAnim;
+    public UIButton pauseBtt;
+    public GameObject tutorial;
+    public UISprite tutorialBack;
+    public UILabel tutorialText;
+    private float updateTime, x2ColorTime, resumeTime, countDown;
+    private bool resuming;
+    public UILabel textAdd;
+    public Color coinsAddColor, scoreAddColor;
+    private int textAddIniTop, textAddIniBottom;
+    private float textAddAlpha, textAddTime, scCountDown, incAlpha;
+    private string nextTextAdd;
+    private bool nextTextAddCoins, textAdding;
+
+    [Space(10)]
+    public UISprite missionRewardHub, dailyMissionHub;
+    public UISprite missionRewardDM, missionRewardM, missionRewardCL;
+    public UILabel dailyMissionHubText1, dailyMissionHubText2, dailyMissionHubText3, dailyMissionHubText4;
+    public UISprite dailyMissionHubDone1, dailyMissionHubDone2, dailyMissionHubDone3, dailyMissionHubDone4;
+    public GameObject dailyHubSpark, rewardHubSpark;
+    public int hubMaxAnchorTop, hubMinAnchorTop, hubDeltaAnchor;
+    private UIWidget showingHud;
+    private int hubHeightAnchor;
+    private float hubTime;
+
+    [Space(10)]
+    public UISlider itemBar1, itemBar2, itemBar3;
+    public UISprite itemBackground1, itemForeground1, itemIcon1, itemBackground2, itemForeground2, itemIcon2;
+    public UISprite itemBackground3, itemForeground3, itemIcon3;
+    public UILabel itemNumber1, itemNumber2, itemNumber3;
+    public GameObject icon1Spark, icon2Spark, icon3Spark;
+    public GameObject nitroSpark, magnetSpark, multSpark, shieldSpark, fullmultSpark, impulseSpark;
+    public Texture sparkNitro, sparkMagnet, sparkMult, sparkImpulse, sparkShield;
+    public string nitroIconName, magnetIconName, multScoreIconName, impulseIconName, shieldIconName;
+    public Color32 nitroColorBack, nitroColorFore, magnetColorBack, magnetColorFore, multScoreColorBack, multScoreColorFore;
+    public Color32 impulseColorBack, impulseColorFore, shieldColorBack, shieldColorFore;
+    private UISlider nitroBar, magnetBar, multScoreBar, impulseBar, shieldBar;
+    private UISprite nitroBackground, nitroForeground, nitroIcon, magnetBackground, magnetForeground, magnetIcon;
+    private UISprite multScoreBackground, multScoreForeground, multScoreIcon, impulseBackground, impulseForeground, impulseIcon;
+    private UISprite shieldBackground, shieldForeground, shieldIcon;
+    private UILabel nitroNumber, magnetNumber, multScoreNumber, impulseNumber, shieldNumber;
+    private bool nitroEnable, magnetEnable, multScoreEnable, impulseEnable, shieldEnable;
+    private float nitroTime, magnetTime, multScoreTime, impulseTime, shieldTime;
+
+    [Space(10)]
+    public GameObject showConsumibles;
+    public UIButton showConsumiblesBtt;
+    public UILabel showConsumiblesLabel;
+    public float showConsumiblesDuration = 5f;
+    private float showConsumiblesTime;
+    public UIButton consumible1, consumible2, consumible3;
+    public UISprite[] consumibleBackgrounds;
+    public GUIRotation[] consumibleUsedEffect1, consumibleUsedEffect2, consumibleUsedEffect3;
+    public UISprite consumibleIconAvailable1, consumibleIconBuy1, consumibleCircle1;
+    public UISprite consumibleIconAvailable2, consumibleIconBuy2, consumibleCircle2;
+    public UISprite consumibleIconAvailable3, consumibleIconBuy3, consumibleCircle3;
+    public UILabel consumibleIconBuyText1, consumibleNumber1, consumibleIconBuyText2, consumibleNumber2;
+    public UILabel consumibleIconBuyText3, consumibleNumber3;
+    public GameObject[] consumibleUseLabel;
+    public Color consumibleUsedColor, consumibleNormalColor;
+    public string useSpriteName, buySpriteName;
+
+    [Space(10)]
+    public GameObject missionTitleTextGP, missionTitleText2GP, titleDM2Text;
+    public UILabel rewardMissionsGP, symbolDM2Label1, symbolDM2Label2, symbolDM2Label3, symbolDM2Label4, timeDM2, amountDMpause;
+    public UILabel[] missionLabelsGP, numberArrowMissionsGP;
+    public UISprite[] backMissionGP, arrowMissionsGP, uncompleteMissionsGP, completeMissionsGP;
+    public UISlider progressBarMissionsGP;
+    public UISprite symbolDM2Complete1, symbolDM2Complete2, symbolDM2Complete3, symbolDM2Complete4, rewardDMpause;
+    public GameObject reward3D, reward23D;
+    public string spriteRewardName1, spriteRewardName2;
+
+    [Space(10)]
+    public UILabel saveMeTotalBills, saveMeVideoCostBills, saveMeCostBills, saveMeHighscore;
+    public UISprite saveMeVideo, saveMeCountDown;
+    public UIWidget saveMeBucksButtons;
+
+    [Space(10)]
+    public UILabel highScore, finalScore, finalCoins, finalBills;
+    public Color32 newHighScoreColor;
+    private Color32 defHighScoreColor;
+    private bool showRecordLabel;
+    public UIWidget skinScoreBack;
+    public GameObject skinScore3D;
+
+    [Space(10)]
+    public GameObject infoMissionTitleText, infoMissionTitleText2;
+    public UISlider progressBarInfoMissions;
+    public UISprite[] backInfoMission, arrowInfoMissions, completeInfoMissions, uncompleteInfoMissions;
+    public UILabel rewardInfoMissions;
+    public UILabel[] infoMissionLabels, numberArrowInfoMissions;
+    private bool closingPanelInfoMission;
+    private float changeInfoMissionGroupTime;
+    public UILabel recordLb;
+    public UIWidget skinRecordBack;
+    public GameObject skinRecord3D;
+
+    [Space(10)]
+    public GameObject box, boxInfoBtt, boxParticles, boxInParticles, boxItemBack, boxItemBack2;
+    public GameObject boxImpulse, boxShield, boxFullMultiply, boxCoin, boxBill, boxPackCoin, boxPackBill;
+    public GameObject[] boxCar, boxSkin;
+    public UILabel textBoxOpen, textBoxClose, textBoxItem, textRewardClItem, textRewardClDesc, textRewardClNum;
+    public float boxOpenWaitSound, boxOpenWaitSoundItem, boxOpenWaitItem, boxEndWait = 5f;
+    private bool boxOpened, boxEnded, boxItemsGiven, boxOpenSoundDone, boxOpenSoundItemDone;
+    private float boxOpenTime;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
     void Start()
     {
         if (GameData.IsFirstLoad())

@@ -27,7 +27,7 @@ public class GameAttribute : MonoBehaviour {
 	[HideInInspector] public bool suspended; // Juego suspendido, al destruirse la escena se usa
 	[HideInInspector] public bool ageless; // Sin daño
 	[HideInInspector] public bool deleyDetect; // Retraso en la detección
-	[HideInInspector] public float multiplyValue; // Multiplicador
+	[HideInInspector] public float multiplyValue = 2; // Multiplicador
 	[HideInInspector] public int saveMeCount; // Conteliza la cantidad de veces que se usó saveMe
 	[HideInInspector] public bool firstTimeHitCounter; // Primera vez que se activa el hit counter
 	private bool speedRestored; // Indica si el hit counter ya se recupero

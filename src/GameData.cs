@@ -282,7 +282,7 @@ public class GameData : MonoBehaviour
     }
     public static bool LoadUnlockCar(int i)
     {
-		return true;
+		return bool.Parse(PlayerPrefs.GetString("Player_" + i, "False"));
     }
 
     public static void SaveUnlockCarBox(bool isEnabled, int i)
@@ -314,7 +314,7 @@ public class GameData : MonoBehaviour
     }
     public static bool LoadUnlockAllCars()
     {
-		return true;
+		return bool.Parse(PlayerPrefs.GetString("AllPlayers", "False"));
     }
 
 
@@ -331,7 +331,7 @@ public class GameData : MonoBehaviour
     }
     public static bool LoadUnlockSkin(int i)
     {
-		return true;
+		return bool.Parse(PlayerPrefs.GetString("Skin_" + i, "False"));
     }
 
     public static void SaveUnlockSkinBox(bool isEnabled, int i)
@@ -398,7 +398,7 @@ public class GameData : MonoBehaviour
     }
     public static bool LoadUnlockAllSkins()
     {
-		return true;
+		return bool.Parse(PlayerPrefs.GetString("AllSkins", "False"));
     }
 
     public static void SaveFirstPlay(bool isFirstTime)

@@ -14,7 +14,7 @@ public class HelicopterMovementController : MovementController {
 		}	
 	}
 
-    protected override IEnumerator changeLane (MovementController.LanePosition targetLane) {
+    protected override IEnumerator changeLane (LanePosition targetLane) {
 		// This stops Update from easing the roll back to 0 while the lane change tilts the model.
 		this.centerRotation = false;
 		currentLane = targetLane;

@@ -1,0 +1,95 @@
+// Plays Unity's editor for the menus: the NGUI root, its panels and a widget for each GUIController reference.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityStandardAssets.ImageEffects;
+
+static class Gui
+{
+	// Which panel a reference sits on, by its name; the first match wins, the rest sit on the main menu.
+	static readonly (string, string)[] Panels = {
+		("", "^(guiWait|camera)"), ("panelLoad", "^loadingBar$"), ("panelSaveMe", "^saveMe"), ("panelDialog", "^dialog"),
+		("panelInfoMission", "InfoMission"), ("panelInfoRecord", "^(recordLb|skinRecord)"), ("panelScore", "^(final|highScore$|skinScore)"),
+		("panelOptions", "Options$|^(restoreButton|restoreLabel|leaderboardText)$"), ("panelBuyBoxInfo", "^boxInfoReward"),
+		("panelReward", "^(box(Info)?(Btt|Particles|InParticles|ItemBack2?|Impulse|Shield|FullMultiply|Coin|Bill|PackCoin|PackBill|Car|Skin)?$|textBox|textRewardCl)"),
+		("panelBuyBox", "^box"), ("panelCoins", "^buyCoins(Amount|Price|Buttons)"), ("panelBills", "^buyBills(Amount|Price|Buttons)"),
+		("panelBuyConsum", "^(impulse|shield|fullMultiply)(Price|CoinPrice|BillPrice|Amount)$|^consTotalCoins$|^item(s3D|Backs)$"),
+		("panelShop", "^buy(Coins|Bills|Consum|Box)Btt|^(consum|box|coin|bill)Spark$"),
+		("panelUpgrades", "^(nitro|magnet|multScore)(Button|Price|CoinPrice|BillPrice)$|Bars$|^upgradeSpark$"),
+		("panelPlayer", "^(pedestal3D|buyUpgradeBtt(Active)?|(car|skin)Spark|buy(Car|Skin)BttActive)$"), ("panelSkin", "^skin|Skin"), ("panelCar", "^car|Car"),
+		("panelPause", "GP$|GP\\d|DM2|DMpause|^reward2?3D$"), ("panelMissionDaily", "DM"), ("panelMissionCollect", "CL"),
+		("panelMissionGP", "MM\\d?$|^buyMission(Labels|Buttons|Prices)"), ("panelMission", "^buyMission|^(gp|daily|weekly)Spark$"),
+		("panelConsumibles", "^(showConsumibles|consumible)"),
+		("panelPlay", "^(score|coins|bills|collects|x2score|coinIcon|billIcon|collectIcon|billIconSpark|collectIconSpark|goAnim|countDownAnim|pauseBtt|tutorial|textAdd|missionReward|dailyMissionHub|dailyHubSpark|rewardHubSpark|item|icon\\dSpark|(nitro|magnet|mult|shield|fullmult|impulse)Spark)"),
+	};
+	public static GameObject root;
+	public static Dictionary<string, GameObject> panels;
+
+	static GUIResolution.Device Dev(string n, int w, int h) => new GUIResolution.Device { name = n, width = w, height = h };
+
+	public static void Build()
+	{
+		root = Scene.Obj("UIRoot", null, typeof(UIRoot), typeof(GUIResolution), typeof(GUIController), typeof(GUICallbacks), typeof(SocialRewardController));
+		root.transform.position = new Vector3(0, 1000, 0);
+		root.GetComponent<GUIResolution>().deviceList = new[] { Dev("Android", 1080, 1920), Dev("iPhone5", 640, 1136), Dev("iPad", 1536, 2048) };
+		GUIController gui = root.GetComponent<GUIController>();
+		gui.cameraGUI = Scene.Obj("cameraGUI", root.transform, new Vector3(0, 0, -10), typeof(Camera), typeof(Blur));
+		gui.cameraGUI3D = Scene.Obj("cameraGUI3D", root.transform, new Vector3(0, 0, -10), typeof(Camera), typeof(Blur));
+		panels = new Dictionary<string, GameObject>();
+		foreach (FieldInfo f in typeof(GUIController).GetFields().Where(f => f.Name.StartsWith("panel") && f.FieldType == typeof(GameObject)))
+		{
+			GameObject p = Scene.Obj(f.Name, root.transform, typeof(UIPanel), typeof(UISprite), typeof(TweenPosition), typeof(TweenScale));
+			p.SetActive(true);
+			f.SetValue(gui, panels[f.Name] = p);
+		}
+		var rules = Panels.Select(r => (r.Item1 == "" ? root.transform : panels[r.Item1].transform, new Regex(r.Item2))).ToList();
+		ShopCharacter shop = Scene.Find<ShopCharacter>();
+		int cars = shop.players.Length, skins = shop.skins.Length;
+		int days = Scene.Find<DailyMission>().rewards.Length, collects = Scene.Find<CollectMission>().missions.Length;
+		Func<string, int> length = n => Regex.IsMatch(n, "^(car|boxCar)") ? cars : Regex.IsMatch(n, "^(skin|boxSkin)") ? skins : n.EndsWith("DM") ? days
+			: n.StartsWith("buyCoins") ? shop.buyCoinsAmount.Length : n.StartsWith("buyBills") ? shop.buyBillsAmount.Length : n.EndsWith("Bars") ? shop.nitroLevels.Length
+			: n.Contains("CL") ? collects : n.StartsWith("banner") ? 4 : n.EndsWith("Amounts") ? 5 : 3;
+		// Each reference sits in a button holder of its own, so `x.transform.parent` is a widget of that reference only.
+		Func<string, Transform> place = n =>
+		{
+			Transform panel = rules.Where(r => r.Item2.IsMatch(n)).Select(r => r.Item1).DefaultIfEmpty(panels["panelIni"].transform).First();
+			return panel == root.transform ? panel : Scene.Obj(n + "Holder", panel, typeof(UISprite), typeof(UIButton), typeof(TweenPosition), typeof(TweenScale), typeof(SpriteMask)).transform;
+		};
+		Scene.Fill(gui, place, length, Dress);
+		gui.guiWait.cameraGUI = gui.cameraGUI;
+		gui.guiWait.cameraGUI3D = gui.cameraGUI3D;
+		Grid(gui.gridCar, gui.buyCarBtt, cars, gui);
+		Grid(gui.gridSkin, gui.buySkinBtt, skins, gui);
+		foreach (GameObject b in new[] { gui.soundBttMM, gui.soundBttGP })
+			foreach (string s in new[] { "ON", "OFF" }) Scene.Obj(s, b.transform, typeof(UISprite));
+		foreach (GameController.TutorialStep st in Scene.Find<GameController>().tutorialSteps)
+			(st.gui = Scene.Obj("step_" + st.id_NeverChange, gui.tutorial.transform, typeof(UISprite))).SetActive(false);
+		panels["panelDialog"].AddComponent<Dialog>();
+		var upd = panels["panelPause"].AddComponent<MenuGameplayMissionUpdater>();
+		typeof(MenuGameplayMissionUpdater).GetField("missionLabels", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(upd, gui.missionLabelsGP);
+	}
+
+	static void Dress(GameObject g, string name)
+	{
+		if (g.GetComponent<GUIGrid>()) return;
+		if (!g.GetComponent<UIWidget>()) g.AddComponent<UISprite>();
+		if (g.GetComponent<UILabel>()) g.AddComponent<I2.Loc.Localize>();
+		foreach (Type t in new[] { typeof(TweenPosition), typeof(TweenScale), typeof(UIButton), typeof(Animator), typeof(BoxCollider) })
+			if (!g.GetComponent(t)) g.AddComponent(t);
+		if (name == "box") g.AddComponent<Animation>();
+	}
+
+	// A carousel: a blank, one element per car or skin, and its buy button last, 10 apart along x in front of the GUI camera.
+	static void Grid(GUIGrid grid, GameObject buy, int n, GUIController gui)
+	{
+		grid.gameObject.AddComponent<UICenterOnChild>();
+		grid.guiCamera = gui.cameraGUI.GetComponent<Camera>();
+		grid.minScale = 0.7f; grid.speedScale = 5; grid.focusedIndex = 1;
+		for (int i = 0; i <= n; i++) Scene.Obj(i == 0 ? "blank" : "element" + (i - 1), grid.transform, new Vector3(10 * i, 0, 0));
+		buy.transform.SetParent(grid.transform, false);
+		buy.transform.localPosition = new Vector3(10 * (n + 1), 0, 0);
+	}
+}
