@@ -8,7 +8,15 @@ public abstract class UIRect : MonoBehaviour {
 		public void Set(float relative, float absolute) { this.relative = relative; this.absolute = Mathf.FloorToInt(absolute + 0.5f); }
 	}
 	public AnchorPoint leftAnchor = new AnchorPoint(), rightAnchor = new AnchorPoint(), bottomAnchor = new AnchorPoint(), topAnchor = new AnchorPoint();
-	public UIRect parent { get { return transform.parent == null ? null : transform.parent.GetComponentInParent<UIRect>(); } }
+	public UIRect parent
+	{
+		get
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent)
+				if (t.GetComponent<UIRect>() != null) return t.GetComponent<UIRect>();
+			return null;
+		}
+	}
 }
 
 public class UIWidget : UIRect {
