@@ -42,7 +42,7 @@ static class Gui
 		foreach (FieldInfo f in typeof(GUIController).GetFields().Where(f => f.Name.StartsWith("panel") && f.FieldType == typeof(GameObject)))
 		{
 			GameObject p = Scene.Obj(f.Name, root.transform, typeof(UIPanel), typeof(UISprite), typeof(TweenPosition), typeof(TweenScale));
-			p.SetActive(true);
+			p.SetActive(f.Name == "panelLoad");
 			f.SetValue(gui, panels[f.Name] = p);
 		}
 		var rules = Panels.Select(r => (r.Item1 == "" ? root.transform : panels[r.Item1].transform, new Regex(r.Item2))).ToList();

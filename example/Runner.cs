@@ -15,17 +15,21 @@ public static class Runner
 		Scene.Build();
 	}
 
-	static void Frames(int n) { for (int i = 0; i < n; i++) Player.Step(); }
+	static void Frames(int n, string until = null)
+	{
+		GameObject g = until == null ? null : Gui.root.GetComponentsInChildren<Transform>(true).First(t => t.name == until).gameObject;
+		for (int i = 0; i < n && !(g != null && g.activeInHierarchy); i++) Player.Step();
+	}
 	static void Touch(TouchPhase phase, Vector2 pos) => Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = pos });
 
-	// One command: frames N | key A|D|W|Q | swipe left|right|up | tap | click HANDLER [INDEX] | focus | show.
+	// One command: frames N [NAME] (N frames, or fewer once the GUI object NAME shows) | key A|D|W|Q | swipe left|right|up | tap | click HANDLER [INDEX] | focus | show.
 	public static string Run(string command)
 	{
 		string[] a = command.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (a.Length == 0 || a[0].StartsWith("#")) return "";
 		switch (a[0])
 		{
-			case "frames": Frames(int.Parse(a[1])); break;
+			case "frames": Frames(int.Parse(a[1]), a.Length > 2 ? a[2] : null); break;
 			case "key":
 				KeyCode k = Enum.Parse<KeyCode>(a[1]);
 				Input.SetKey(k, true); Frames(1); Input.SetKey(k, false); break;
@@ -110,7 +114,7 @@ public static class Runner
 	{
 		int i = Array.IndexOf(args, "--prefs");
 		string prefs = i >= 0 ? args[i + 1] : "game.prefs";
-		string file = args.Where((x, k) => k != i && k != i + 1).FirstOrDefault();
+		string file = args.Where((x, k) => i < 0 || k != i && k != i + 1).FirstOrDefault();
 		Build(Path.GetFullPath(prefs));
 		TextReader input = file != null ? new StreamReader(file) : Console.In;
 		for (string line; (line = input.ReadLine()) != null;)

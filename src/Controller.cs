@@ -533,7 +533,7 @@ public class Controller : MonoBehaviour
 			// Physics must be off again before ResetGame so the car is script-driven on restart.
 			DisablePhysics();
 
-			StartCoroutine(GameController.Instance.ResetGame());
+			GameController.Instance.StartCoroutine(GameController.Instance.ResetGame());
 		}
 	}
 	
@@ -1668,7 +1668,7 @@ public class Controller : MonoBehaviour
 			Camera.main.fieldOfView -= 0.1f;
 			if(GameAttribute.gameAttribute.speed > normalSpeed)
 			{
-				GameAttribute.gameAttribute.speed -= GameController.Instance.speedAdd * 10;
+				GameAttribute.gameAttribute.speed = Mathf.Max(normalSpeed, GameAttribute.gameAttribute.speed - GameController.Instance.speedAdd * 10);
 			}
 
 			// A new sprint started meanwhile (timeSprint > 0 again) ends this coroutine and leaves
@@ -1691,7 +1691,7 @@ public class Controller : MonoBehaviour
 		
 		while(GameAttribute.gameAttribute.speed > normalSpeed)
 		{
-			GameAttribute.gameAttribute.speed -= GameController.Instance.speedAdd * 10;
+			GameAttribute.gameAttribute.speed = Mathf.Max(normalSpeed, GameAttribute.gameAttribute.speed - GameController.Instance.speedAdd * 10);
 
 			if(timeSprint > 0)
 			{
@@ -1902,7 +1902,7 @@ public class Controller : MonoBehaviour
 			Camera.main.fieldOfView -= 0.1f;
 			if(GameAttribute.gameAttribute.speed > normalSpeed)
 			{
-				GameAttribute.gameAttribute.speed -= GameController.Instance.speedAdd * 10;
+				GameAttribute.gameAttribute.speed = Mathf.Max(normalSpeed, GameAttribute.gameAttribute.speed - GameController.Instance.speedAdd * 10);
 			}
 			
 			if(timeImpulse > 0)
@@ -1923,7 +1923,7 @@ public class Controller : MonoBehaviour
 		
 		while(GameAttribute.gameAttribute.speed > normalSpeed)
 		{
-			GameAttribute.gameAttribute.speed -= GameController.Instance.speedAdd * 10;
+			GameAttribute.gameAttribute.speed = Mathf.Max(normalSpeed, GameAttribute.gameAttribute.speed - GameController.Instance.speedAdd * 10);
 			
 			if(timeImpulse > 0)
 			{

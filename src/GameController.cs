@@ -198,7 +198,7 @@ public class GameController : MonoBehaviour
 	public event TutorialFinishedEventHandler OnTutorialFinished = delegate(){};
 
 	public delegate void StartRaceEventHandler();
-	public event StartRaceEventHandler OnPlay;
+	public event StartRaceEventHandler OnPlay = delegate(){};
 
 	#endregion
     

@@ -99,7 +99,6 @@ public class ShopCharacter : MonoBehaviour
 	[HideInInspector] public bool buying;
 	[HideInInspector] public string CurrentAffiliation;
 
-	int impulses, shields, fullMultiplys;
 	bool usingImpulse, usingShield, usingFullMultiply;
 	Vector3 enemyIniPos;
 
@@ -123,9 +122,6 @@ public class ShopCharacter : MonoBehaviour
 		}
 		for (int i = 0; i < skins.Length; i++)
 			skins[i].isUnLock |= GameData.LoadUnlockSkin(i) || GameData.LoadUnlockSkinBox(i);
-		impulses = GameData.LoadImpulses();
-		shields = GameData.LoadShields();
-		fullMultiplys = GameData.LoadFullMultiplys();
 		enemyIniPos = enemyFollow.transform.position;
 	}
 
@@ -260,12 +256,12 @@ public class ShopCharacter : MonoBehaviour
 	#endregion
 
 	#region CONSUMABLES
-	public int GetImpulsesOwned() { return impulses; }
-	public int GetShieldsOwned() { return shields; }
-	public int GetFullMultiplysOwned() { return fullMultiplys; }
-	public void SetImpulsesOwned(int n) { impulses = n; }
-	public void SetShieldsOwned(int n) { shields = n; }
-	public void SetFullMultiplysOwned(int n) { fullMultiplys = n; }
+	public int GetImpulsesOwned() { return GameData.LoadImpulses(); }
+	public int GetShieldsOwned() { return GameData.LoadShields(); }
+	public int GetFullMultiplysOwned() { return GameData.LoadFullMultiplys(); }
+	public void SetImpulsesOwned(int n) { GameData.SaveImpulses(n); }
+	public void SetShieldsOwned(int n) { GameData.SaveShields(n); }
+	public void SetFullMultiplysOwned(int n) { GameData.SaveFullMultiplys(n); }
 	public bool IsUsingImpulse() { return usingImpulse; }
 	public bool IsUsingShield() { return usingShield; }
 	public bool IsUsingFullMultiply() { return usingFullMultiply; }
@@ -287,20 +283,20 @@ public class ShopCharacter : MonoBehaviour
 		if (Pay(fullMultiply.price, fullMultiply.priceType))
 		{
 			GameController.Instance.GotFullMultiply(1);
-			GUIController.instance.SetFullMultiplyAmount(fullMultiplys);
+			GUIController.instance.SetFullMultiplyAmount(GetFullMultiplysOwned());
 		}
 	}
 
 	public void AddImpulses(int n)
 	{
 		GameController.Instance.GotImpulse(n);
-		GUIController.instance.SetImpulseAmount(impulses);
+		GUIController.instance.SetImpulseAmount(GetImpulsesOwned());
 	}
 
 	public void AddShields(int n)
 	{
 		GameController.Instance.GotShield(n);
-		GUIController.instance.SetShieldAmount(shields);
+		GUIController.instance.SetShieldAmount(GetShieldsOwned());
 	}
 
 	//One of each per race; it takes effect once the consumables panel resumes the game

@@ -57,7 +57,6 @@ namespace I2.Loc
 	public static class LocalizationManager
 	{
 		static List<LanguageSource> sources;
-		static string current;
 		internal static List<Localize> active = new List<Localize>();
 
 		public static List<LanguageSource> Sources
@@ -74,11 +73,11 @@ namespace I2.Loc
 
 		public static string CurrentLanguage
 		{
-			get { return current ?? (current = Sources[0].GetLanguages()[0]); }
+			get { return PlayerPrefs.GetString("I2 Language", Sources[0].GetLanguages()[0]); }
 			set
 			{
-				if (string.IsNullOrEmpty(value) || value == current) return;
-				current = value;
+				if (string.IsNullOrEmpty(value) || value == CurrentLanguage) return;
+				PlayerPrefs.SetString("I2 Language", value);
 				active.RemoveAll(l => l == null);
 				foreach (Localize l in active.ToArray()) l.OnLocalize();
 			}
