@@ -95,6 +95,27 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
+	public void EveryRacesBetweenAdsRaceEndsWithAnAdAndTheCountStartsOver()
+	{
+		Seed(); Boot();
+		int every = AppEventHandler.RacesBetweenAds;
+		AppEventHandler.RacesBetweenAds = 2;
+		AppEventHandler.RasetAddRaces();
+		try
+		{
+			for (int race = 1; race <= 2; race++)
+			{
+				Runner.Run("click OnClickPlay");
+				for (int i = 0; i < 4000 && !Gui.IsPanelInfoRecord() && !Gui.IsPanelScore(); i++) Runner.Run("frames 1");
+				Runner.Run("frames 60");
+				Assert.Equal(race == 2, Bridge.Log.Contains("showHZInterstitialAd(score-menu)"));
+				Assert.Equal(race % 2, AppEventHandler.GetAddRaces());
+			}
+		}
+		finally { AppEventHandler.RacesBetweenAds = every; }
+	}
+
+	[Fact]
 	public void OptionsNeverSignedInAndUnpaidRunWithoutErrors()
 	{
 		Seed(); Boot();
