@@ -3,44 +3,71 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// The jobs of the police ahead: random police cars to ram, the XL enemy.
 public class PoliceTests : IDisposable
 {
 	readonly string prefs = Path.GetTempFileName();
-	readonly ITestOutputHelper o;
-	public PoliceTests(ITestOutputHelper o) { this.o = o; }
 	public void Dispose() => File.Delete(prefs);
 
 	static GameController Game => GameController.Instance;
 	static GameAttribute Ga => GameAttribute.gameAttribute;
-	static PatternSystem Road => PatternSystem.instance;
 	static Controller Car => Game.GetPlayerController();
-	static void Run(params string[] commands) { foreach (string c in commands) Runner.Run(c); }
+	static void Until(Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames && !done(); i++) Runner.Run("frames 1");
+		Assert.True(done());
+	}
 
+	// A race after the tutorial on an empty road.
 	void Race()
 	{
 		PlayerPrefs.FilePath = prefs;
 		GameData.SaveTutorial(false);
 		Runner.Build(prefs);
-		Road.patterns = new[] { "... ... ... ... ... ..." };
-		Run("frames 30", "click OnClickPlay");
-		for (int i = 0; i < 600 && !Game.PlayerIsRunning(); i++) Run("frames 1");
+		PatternSystem.instance.patterns = new[] { "... ... ... ... ... ..." };
+		Runner.Run("frames 30");
+		Runner.Run("click OnClickPlay");
+		Until(() => Game.PlayerIsRunning(), 600);
+	}
+
+	// A police car slows down ahead until it drives alongside; the player swipes into its lane and rams it, which the
+	// code counts as a police hit with its score and coins, and the car is knocked off the road.
+	static void Ram(ControllerEnemyRandom e, float score, int coins)
+	{
+		Until(() => !e.IsReachingPlayer(), 2000);
+		float hits = Missions.instance.PoliceHits, d = Ga.distance;
+		int coin = Ga.coin;
+		Runner.Run(e.GetCurrentLaneX() < Car.GetCurrentLaneX() ? "swipe left" : "swipe right");
+		Until(() => !e.IsRunning(), 60);
+		Runner.Run("frames 2");
+		Assert.True(e.StopByPlayer() && e.PhysicsEnabled() && Ga.life > 0);
+		Assert.Equal((hits + 1, coin + coins), (Missions.instance.PoliceHits, Ga.coin));
+		Assert.True(Ga.distance - d >= score);
 	}
 
 	[Fact]
-	public void Explore()
+	public void ARandomPoliceCarAppearsAheadAndRammingItIsAPoliceHit()
 	{
 		Race();
-		ControllerEnemyRandom e = null;
-		for (int i = 0; i < 1200 && e == null; i++) { Run("frames 1"); e = Game.enemyRandom.FirstOrDefault(x => x.IsRunning()); }
-		o.WriteLine("t=" + Time.time + " " + e?.name + " " + e?.GetPositionStand() + " car " + Car.GetPositionStand());
-		for (int i = 0; i < 2000 && e.transform.position.z - Car.transform.position.z > 4.5f; i++) Run("frames 1");
-		o.WriteLine("swipe at " + (e.transform.position.z - Car.transform.position.z));
-		Run(e.GetCurrentLaneX() < Car.GetCurrentLaneX() ? "swipe left" : "swipe right");
-		for (int i = 0; i < 200; i++) {
-			Run("frames 1");
-			if (i % 3 == 0) o.WriteLine(i + " e z=" + (e.transform.position.z - Car.transform.position.z) + " ex=" + e.transform.position.x + " cx=" + Car.transform.position.x + " y=" + e.transform.position.y + " run=" + e.IsRunning() + " phys=" + e.PhysicsEnabled() + " life=" + Ga.life + " coin=" + Ga.coin + " hits=" + Missions.instance.PoliceHits + " side=" + Ga.sideHit + " score=" + Ga.distance + " stopBy=" + e.StopByPlayer() + " lanes " + e.GetPositionStand() + "/" + Car.GetPositionStand()+ " spd " + Ga.speed);
-		}
+		Until(() => Game.enemyRandom.Any(e => e.IsRunning()), 900);
+		ControllerEnemyRandom police = Game.enemyRandom.First(e => e.IsRunning());
+		Assert.Contains("ahead: " + police.GetPositionStand() + " +5", Runner.Run("show"));
+		Ram(police, Game.scoreAddEnemy, Game.coinsAddEnemy);
+	}
+
+	// The XL enemy is forced once enemyXLtimeMax seconds have passed since the police ahead started (min = max leaves
+	// out its odds); ramming it gives the XL score and coins.
+	[Fact]
+	public void TheXLEnemyAppearsWhenDueAndRammingItGivesTheXLReward()
+	{
+		Race();
+		Game.enemyXLtimeMin = Game.enemyXLtimeMax = 8;
+		Until(() => Game.enemyRandom.Count > 0, 300);
+		float start = Time.time;
+		Until(() => Game.enemyRandomXL.IsRunning(), 900);
+		Assert.True(Time.time - start > Game.enemyXLtimeMax);
+		Assert.Contains("XL " + Game.enemyRandomXL.GetPositionStand() + " +5", Runner.Run("show"));
+		Ram(Game.enemyRandomXL, Game.scoreAddEnemyXL, Game.coinsAddEnemyXL);
 	}
 }
