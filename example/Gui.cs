@@ -61,6 +61,7 @@ static class Gui
 		Scene.Fill(gui, place, length, Dress);
 		gui.guiWait.cameraGUI = gui.cameraGUI;
 		gui.guiWait.cameraGUI3D = gui.cameraGUI3D;
+		gui.skinZoom = new Vector2[cars];
 		Grid(gui.gridCar, gui.buyCarBtt, cars, gui);
 		Grid(gui.gridSkin, gui.buySkinBtt, skins, gui);
 		foreach (GameObject b in new[] { gui.soundBttMM, gui.soundBttGP })

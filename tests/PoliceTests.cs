@@ -1,36 +1,10 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // The jobs of the police ahead: random police cars to ram, the XL enemy.
-public class PoliceTests : IDisposable
+public class PoliceTests : GameTest
 {
-	readonly string prefs = Path.GetTempFileName();
-	public void Dispose() => File.Delete(prefs);
-
-	static GameController Game => GameController.Instance;
-	static GameAttribute Ga => GameAttribute.gameAttribute;
-	static Controller Car => Game.GetPlayerController();
-	static void Until(Func<bool> done, int frames)
-	{
-		for (int i = 0; i < frames && !done(); i++) Runner.Run("frames 1");
-		Assert.True(done());
-	}
-
-	// A race after the tutorial on an empty road.
-	void Race()
-	{
-		PlayerPrefs.FilePath = prefs;
-		GameData.SaveTutorial(false);
-		Runner.Build(prefs);
-		PatternSystem.instance.patterns = new[] { "... ... ... ... ... ..." };
-		Runner.Run("frames 30");
-		Runner.Run("click OnClickPlay");
-		Until(() => Game.PlayerIsRunning(), 600);
-	}
-
 	// A police car slows down ahead until it drives alongside; the player swipes into its lane and rams it, which the
 	// code counts as a police hit with its score and coins, and the car is knocked off the road.
 	static void Ram(ControllerEnemyRandom e, float score, int coins)

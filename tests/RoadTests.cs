@@ -1,36 +1,10 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // The jobs of the road: a laid road, lanes and jumps, pickups and their effects, the ramp, the crash.
-public class RoadTests : IDisposable
+public class RoadTests : GameTest
 {
-	readonly string prefs = Path.GetTempFileName();
-	public void Dispose() => File.Delete(prefs);
-
-	static GameController Game => GameController.Instance;
-	static GameAttribute Ga => GameAttribute.gameAttribute;
-	static PatternSystem Road => PatternSystem.instance;
-	static Controller Car => Game.GetPlayerController();
-	static void Run(params string[] commands) { foreach (string c in commands) Runner.Run(c); }
-	static void Until(Func<bool> done, int frames = 600)
-	{
-		for (int i = 0; i < frames && !done(); i++) Runner.Run("frames 1");
-		Assert.True(done());
-	}
-
-	// A race after the tutorial; an empty road when the test lays its own items.
-	void Race(bool empty = true)
-	{
-		PlayerPrefs.FilePath = prefs;
-		GameData.SaveTutorial(false);
-		Runner.Build(prefs);
-		if (empty) Road.patterns = new[] { "... ... ... ... ... ..." };
-		Run("frames 30", "click OnClickPlay");
-		Until(() => Game.PlayerIsRunning());
-	}
 	// The game's own prefab, copied into the car's lane dz ahead.
 	static Item Ahead(GameObject prefab, float dz, float dx = 0)
 	{

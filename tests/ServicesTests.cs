@@ -4,18 +4,12 @@ using AlleTro;
 using UnityEngine;
 using Xunit;
 
-public class ServicesTests : IDisposable
+public class ServicesTests : GameTest
 {
-	readonly string prefs = Path.GetTempFileName();
-	public void Dispose() => File.Delete(prefs);
-
-	static GUIController Gui => GUIController.instance;
-
 	// A player past the tutorial on the current version, unless the test stores another one.
 	void Seed(string bundleVersion = AMMSettings.VERSION_NUMBER)
 	{
-		PlayerPrefs.FilePath = prefs;
-		GameData.SaveTutorial(false);
+		SkipTutorial();
 		GameData.SaveBundleVersion(bundleVersion);
 	}
 

@@ -5,11 +5,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-public class ShopTests : IDisposable
+public class ShopTests : GameTest
 {
-	readonly string prefs = Path.GetTempFileName();
-	public void Dispose() => File.Delete(prefs);
-
 	// Saved prefs as "Key=int" or "Key=text" (the tutorial is skipped), the scene built, loading run through.
 	ShopCharacter Start(params string[] saved)
 	{
@@ -19,7 +16,6 @@ public class ShopTests : IDisposable
 		return ShopCharacter.instance;
 	}
 
-	static void Run(params string[] commands) { foreach (string c in commands) Runner.Run(c); }
 	static string Pref(string key) => PlayerPrefs.GetString(key);
 
 	[Fact]

@@ -1,40 +1,11 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // The jobs of the start: loading, tutorial, main menu, pause, save-me, end of race, consumables.
-public class StartTests : IDisposable
+public class StartTests : GameTest
 {
-	readonly string prefs = Path.GetTempFileName();
-	public void Dispose() => File.Delete(prefs);
-
-	static GUIController Gui => GUIController.instance;
-	static GameController Game => GameController.Instance;
-	static GameAttribute Ga => GameAttribute.gameAttribute;
-	static void Run(params string[] commands) { foreach (string c in commands.SelectMany(c => c.Split('|'))) Runner.Run(c); }
-	static void Until(Func<bool> done, int frames = 3000)
-	{
-		for (int i = 0; i < frames && !done(); i++) Runner.Run("frames 1");
-		Assert.True(done());
-	}
-
-	// A later start: the prefs the game reads say the tutorial is done (and, if asked, the free save-me used).
-	void Start(bool saveMeUsed = false)
-	{
-		PlayerPrefs.FilePath = prefs;
-		GameData.SaveTutorial(false);
-		if (saveMeUsed) GameData.SaveUsedSaveMe(true);
-		Runner.Build(prefs);
-	}
-	void Race(bool saveMeUsed = false)
-	{
-		Start(saveMeUsed);
-		Run("frames 30", "click OnClickPlay");
-		Until(() => Game.PlayerIsRunning());
-	}
 	static void Crash() => Until(() => Gui.IsPanelSaveMe());
 
 	[Fact]
@@ -89,7 +60,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void PauseStopsTheRaceResumeCountsDownAndHomeEndsIt()
 	{
-		Race();
+		Race(empty: false);
 		Run("click OnClickGPPause");
 		float d = Ga.distance;
 		Run("frames 120");
@@ -108,7 +79,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void SaveMePaidInBillsRevivesTheCarAndTheAdDoesNothing()
 	{
-		Race(saveMeUsed: true);
+		Race(empty: false, saveMeUsed: true);
 		Crash();
 		int bills = GameData.LoadBill(), cost = Game.GetSaveMeCost();
 		Assert.True(cost > 0);
@@ -122,7 +93,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void EndOfRaceSavesRecordAndCoinsAndCountsTheScoreUp()
 	{
-		Race();
+		Race(empty: false);
 		int coins = GameData.LoadCoin();
 		Crash();
 		Until(() => !Gui.IsPanelSaveMe());
@@ -144,7 +115,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void ConsumablesUsedFromTheHudAreSpent()
 	{
-		Race();
+		Race(empty: false);
 		int impulses = GameData.LoadImpulses(), shields = GameData.LoadShields(), mults = GameData.LoadFullMultiplys();
 		Run("click OnClickGPOpenConsumibles");
 		Assert.True(Gui.IsPanelConsumibles() && Ga.pause);
@@ -170,7 +141,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void PausingDuringTheResumeCountdownCancelsIt()
 	{
-		Race();
+		Race(empty: false);
 		Run("click OnClickGPPause", "click OnClickGPResume", "frames 60", "click OnClickGPPause", "frames 300");
 		Assert.True(Ga.pause && Gui.IsPanelPause() && !Gui.IsResuming() && !Gui.IsCountDownEnabled());
 	}
@@ -178,7 +149,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void FirstSaveMeIsFreeThenCostsAndWithoutBillsTheStoreMessageHoldsTheOffer()
 	{
-		Race();
+		Race(empty: false);
 		Crash();
 		int bills = GameData.LoadBill();
 		Assert.Equal(0, Game.GetSaveMeCost());
@@ -200,7 +171,7 @@ public class StartTests : IDisposable
 	{
 		PlayerPrefs.FilePath = prefs;
 		GameData.SaveHighScore(100000);
-		Race();
+		Race(empty: false);
 		Crash();
 		Until(() => Gui.IsPanelScore() || Gui.IsPanelInfoRecord());
 		Assert.True(Gui.IsPanelScore());
@@ -214,7 +185,7 @@ public class StartTests : IDisposable
 		PlayerPrefs.FilePath = prefs;
 		GameData.SaveFirstPlay(false);
 		GameData.SaveImpulses(0); GameData.SaveFullMultiplys(2);
-		Race();
+		Race(empty: false);
 		int coins = GameData.LoadCoin();
 		Run("click OnClickGPOpenConsumibles", "click OnClickGPUseFullMultiply", "click OnClickGPUseFullMultiply", "click OnClickGPUseImpulse");
 		Assert.Equal(1, GameData.LoadFullMultiplys());

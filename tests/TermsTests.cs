@@ -5,17 +5,14 @@ using UnityEngine;
 using Xunit;
 
 // Issue 7: the game's texts and missions come from the I2 terms.
-public class TermsTests : IDisposable
+public class TermsTests : GameTest
 {
-	string prefs;
-	static GUIController G => GUIController.instance;
 	static string T(string term) => LocalizationManager.Sources[0].GetTermTranslation(term);
 
 	// Starts past the tutorial with the given saved ints, then lets the loading finish.
 	void Start(params (string, int)[] saved)
 	{
-		PlayerPrefs.FilePath = prefs = Path.GetTempFileName();
-		PlayerPrefs.SetString("Tutorial", "False");
+		SkipTutorial();
 		foreach (var (k, v) in saved) PlayerPrefs.SetInt(k, v);
 		Runner.Build(prefs);
 		Runner.Run("frames 300");
@@ -37,19 +34,17 @@ public class TermsTests : IDisposable
 		return d;
 	}
 
-	public void Dispose() { if (prefs != null) File.Delete(prefs); }
-
 	[Fact]
 	public void MenusAndHudShowTheTerms()
 	{
 		Start();
 		Runner.Run("click OnClickOpenMission");
-		Assert.Equal("Run 250 m in one run", G.buyMissionLabelsMM[0].text);
+		Assert.Equal("Run 250 m in one run", Gui.buyMissionLabelsMM[0].text);
 		Runner.Run("click OnClickOpenPlayer"); Runner.Run("click OnClickOpenPlayerCar");
 		Assert.Contains("carPrices0=In use", Runner.Run("show"));
 		Play();
 		Runner.Run("click OnClickGPPause");
-		Assert.Equal("Crash into a police car", G.missionLabelsGP[1].text);
+		Assert.Equal("Crash into a police car", Gui.missionLabelsGP[1].text);
 	}
 
 	[Fact]
@@ -58,11 +53,11 @@ public class TermsTests : IDisposable
 		Start(Done(6)); // groups 1 and 2 done: group 3 is "Run 5000 m in total", "Get 25 coins", "Upgrade the magnet"
 		Runner.Run("click OnClickOpenMission");
 		Assert.Equal(2, Missions.instance.GetMissionGroup());
-		Assert.Equal("X4", G.rewardMissionsMM.text);
+		Assert.Equal("X4", Gui.rewardMissionsMM.text);
 		Play();
 		Runner.Run("click OnClickGPPause");
-		Assert.Matches(@"^Run 5000 m in total: 4\.9\d\d left$", G.missionLabelsGP[0].text);
-		Assert.Equal("Upgrade the magnet to level 2", G.missionLabelsGP[2].text);
+		Assert.Matches(@"^Run 5000 m in total: 4\.9\d\d left$", Gui.missionLabelsGP[0].text);
+		Assert.Equal("Upgrade the magnet to level 2", Gui.missionLabelsGP[2].text);
 	}
 
 	[Fact]
@@ -76,8 +71,8 @@ public class TermsTests : IDisposable
 		Assert.Equal(1, Missions.instance.GetMissionGroup());
 		Assert.True(GameData.LoadMissionDone(0) && GameData.LoadMissionDone(1) && GameData.LoadMissionDone(2));
 		Assert.Equal(2, Missions.instance.GetScoreMultiplyReward());
-		Assert.Equal("X2", G.x2score.text);
-		Assert.Equal("Run 1000 m in one run", G.missionLabelsGP[0].text);
+		Assert.Equal("X2", Gui.x2score.text);
+		Assert.Equal("Run 1000 m in one run", Gui.missionLabelsGP[0].text);
 	}
 
 	[Fact]
@@ -89,7 +84,7 @@ public class TermsTests : IDisposable
 		Runner.Run("click OnClickMMBuyMission 1");
 		Assert.Equal(bills - ShopCharacter.instance.missionPrice[1], GameData.LoadBill());
 		Assert.True(GameData.LoadMissionDone(1));
-		Assert.False(G.buyMissionButtons[1].gameObject.activeSelf);
+		Assert.False(Gui.buyMissionButtons[1].gameObject.activeSelf);
 		Runner.Run("click OnClickMMBuyMission 1"); // a done mission is not sold again
 		Assert.Equal(bills - ShopCharacter.instance.missionPrice[1], GameData.LoadBill());
 		Assert.Equal(0, Missions.instance.GetMissionGroup());
@@ -104,23 +99,23 @@ public class TermsTests : IDisposable
 		foreach (string s in new[] { d.GetSymbol1(), d.GetSymbol2(), d.GetSymbol3(), d.GetSymbol4() }) d.CompleteSymbol(s); // the pickups' calls
 		for (int i = 0; i < 10; i++) CollectMission.instance.Collect();
 		int coins = GameData.LoadCoin();
-		RunUntil(() => G.IsPanelInfoRecord());
+		RunUntil(() => Gui.IsPanelInfoRecord());
 		Runner.Run("tap");
-		RunUntil(() => G.IsPanelReward());
-		Assert.Equal("Daily reward!\nTap to continue", G.textBoxClose.text);
-		Assert.Equal("100 coins", G.textBoxItem.text);
+		RunUntil(() => Gui.IsPanelReward());
+		Assert.Equal("Daily reward!\nTap to continue", Gui.textBoxClose.text);
+		Assert.Equal("100 coins", Gui.textBoxItem.text);
 		Assert.Equal(coins + 100, GameData.LoadCoin());
 		Runner.Run("click OnPlayerTapsBoxRewardPanel");
-		RunUntil(() => G.textRewardClDesc.text != "");
-		Assert.Equal("Collect mission complete", G.textRewardClDesc.text);
-		Assert.Equal("500 coins", G.textRewardClItem.text);
+		RunUntil(() => Gui.textRewardClDesc.text != "");
+		Assert.Equal("Collect mission complete", Gui.textRewardClDesc.text);
+		Assert.Equal("500 coins", Gui.textRewardClItem.text);
 		Assert.Equal(coins + 600, GameData.LoadCoin());
 		Runner.Run("click OnClickOpenMissionDaily");
-		Assert.Equal("0", G.symbolDMLabel1.text); // reward taken: the symbols wait for the next day
-		Assert.True(G.timeDM.gameObject.activeSelf);
+		Assert.Equal("0", Gui.symbolDMLabel1.text); // reward taken: the symbols wait for the next day
+		Assert.True(Gui.timeDM.gameObject.activeSelf);
 		Runner.Run("click OnClickOpenMissionCollect");
-		Assert.Equal("10/10", G.amountCL[0].text);
-		Assert.True(G.completeCL[0].gameObject.activeSelf);
+		Assert.Equal("10/10", Gui.amountCL[0].text);
+		Assert.True(Gui.completeCL[0].gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -129,21 +124,22 @@ public class TermsTests : IDisposable
 		Start();
 		Runner.Run("click OnClickOpenMission");
 		Runner.Run("click OnClickMMChangeLanguage");
-		Assert.Equal("Spanish", G.language.text);
-		Assert.Equal("Recorre 250 m en una carrera", G.buyMissionLabelsMM[0].text);
+		Assert.Equal("Spanish", Gui.language.text);
+		Assert.Equal("Recorre 250 m en una carrera", Gui.buyMissionLabelsMM[0].text);
 		Runner.Build(prefs); // a restart keeps the choice
 		Runner.Run("frames 300");
 		Runner.Run("click OnClickOpenMission");
-		Assert.Equal("Spanish", G.language.text);
-		Assert.Equal("Recorre 250 m en una carrera", G.buyMissionLabelsMM[0].text);
+		Assert.Equal("Spanish", Gui.language.text);
+		Assert.Equal("Recorre 250 m en una carrera", Gui.buyMissionLabelsMM[0].text);
 		Runner.Run("click OnClickMMChangeLanguage");
-		Assert.Equal("English", G.language.text);
-		Assert.Equal("Run 250 m in one run", G.buyMissionLabelsMM[0].text);
+		Assert.Equal("English", Gui.language.text);
+		Assert.Equal("Run 250 m in one run", Gui.buyMissionLabelsMM[0].text);
 		Runner.Run("click OnClickMMChangeLanguage");
 		string chosen = prefs;
+		prefs = Path.GetTempFileName();
 		Start(); // a fresh prefs file starts in the first language
 		File.Delete(chosen);
-		Assert.Equal("English", G.language.text);
+		Assert.Equal("English", Gui.language.text);
 	}
 
 	[Fact]
@@ -171,9 +167,9 @@ public class TermsTests : IDisposable
 		Runner.Run("click OnClickOpenMission");
 		Assert.True(Missions.instance.AllMissionsDone());
 		Assert.Equal(8, Missions.instance.GetMissionGroup());
-		Assert.Equal("X9", G.rewardMissionsMM.text);
-		Assert.Equal(T("MISIONES/MISION_22"), G.buyMissionLabelsMM[0].text);
-		Assert.False(G.buyMissionButtons[2].gameObject.activeSelf);
+		Assert.Equal("X9", Gui.rewardMissionsMM.text);
+		Assert.Equal(T("MISIONES/MISION_22"), Gui.buyMissionLabelsMM[0].text);
+		Assert.False(Gui.buyMissionButtons[2].gameObject.activeSelf);
 	}
 
 	[Fact]
