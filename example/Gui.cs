@@ -69,8 +69,13 @@ static class Gui
 		foreach (GameController.TutorialStep st in Scene.Find<GameController>().tutorialSteps)
 			(st.gui = Scene.Obj("step_" + st.id_NeverChange, gui.tutorial.transform, typeof(UISprite))).SetActive(false);
 		panels["panelDialog"].AddComponent<Dialog>();
-		var upd = panels["panelPause"].AddComponent<MenuGameplayMissionUpdater>();
-		typeof(MenuGameplayMissionUpdater).GetField("missionLabels", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(upd, gui.missionLabelsGP);
+		// The pause panel shows the progress of every mission of the race; the menu's missions panel, only the lasting ones.
+		foreach (var (panel, labels, oneRace) in new[] { ("panelPause", gui.missionLabelsGP, true), ("panelMissionGP", gui.buyMissionLabelsMM, false) })
+		{
+			var upd = panels[panel].AddComponent<MenuGameplayMissionUpdater>();
+			Scene.Private(upd, "missionLabels", labels);
+			Scene.Private(upd, "showOneRaceMissions", oneRace);
+		}
 	}
 
 	static void Dress(GameObject g, string name)

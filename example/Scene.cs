@@ -124,7 +124,7 @@ static class Scene
 		Private(em, "specialEnemyPrefab", Car("PoliceXL", prefabs, typeof(ControllerEnemyRandom), "Enemy", new Vector3(2f, 2.2f, 6f)));
 		((GameObject)typeof(EnemyManager).GetField("specialEnemyPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(em)).GetComponent<ControllerEnemyRandom>().isEnemyRandomXL = true;
 	}
-	static void Private(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+	public static void Private(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
 
 	// A car: the controller's box, rigidbody and sound on the root; the model (tag PlayerModel) with its shadow and wheels.
 	public static GameObject Car(string name, Transform parent, Type controller, string tag, Vector3 size)

@@ -15,11 +15,11 @@ public class MenuGameplayMissionUpdater : MonoBehaviour
 	{
 		Missions.Instance.OnMissionCompleted += new Missions.MissionCompletedEventHandler(OnMissionFinished);
 		Missions.Instance.OnMissionGroupCompleted += new Missions.MissionGroupCompletedEventHandler(OnMissionGroupFinished);
-		progressText = Missions.instance.GetLanguageSource().GetTermTranslation( "TEXTOS/MISSION_PROGRESS" );
 	}
 
 	private void OnEnable()
 	{
+		progressText = Missions.instance.GetLanguageSource().GetTermTranslation( "TEXTOS/MISSION_PROGRESS" );
 		updateMissionTexts();
 	}
 
