@@ -109,10 +109,11 @@ namespace UnityEngine
 	{
 		public float volume = 1;
 		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
-		public void Pause() => isPlaying = false;
-		public void UnPause() => isPlaying = true;
+		public void Play() { isPlaying = true; paused = false; }
+		public void Stop() { isPlaying = paused = false; }
+		bool paused;
+		public void Pause() { paused |= isPlaying; isPlaying = false; }
+		public void UnPause() { isPlaying |= paused; paused = false; }
 	}
 	public class AudioListener : Behaviour
 	{
