@@ -36,6 +36,7 @@ public class Controller : MonoBehaviour
 
 	[HideInInspector] public bool isRoll = false, isJump = false, isDoubleJump = false;
 	bool isMultiply = false, isShield = false;
+	bool isJumpSeccond = false;
 	int shieldHits = 0;
 	bool isFullMultiply = false;
 	bool isImpulse = false;
@@ -851,6 +852,10 @@ public class Controller : MonoBehaviour
 				SendInput();
 			}
 		}
+		else if (directInput == DirectionInput.Up && isDoubleJump && isJump && !isJumpSeccond)
+		{
+			JumpSeccond();
+		}
 		
 		// Forward speed is set each frame, not accumulated. Only y carries over between frames, as
 		// jump or fall velocity.
@@ -980,6 +985,7 @@ public class Controller : MonoBehaviour
 	void JumpStart()
 	{
 		isJump = true;
+		isJumpSeccond = false;
 
 		// Enemies play sounds only within MaxAudibleEnemyDistance of the player.
 		if(GetType() == typeof(Controller)  || 
@@ -1029,6 +1035,9 @@ public class Controller : MonoBehaviour
 	
 	void JumpSeccond()
 	{
+		// One more take-off in the air, once a jump, while the double jump pickup lasts.
+		isJumpSeccond = true;
+		moveDir.y = jumpValue;
 	}
 	
     protected void CheckLane()

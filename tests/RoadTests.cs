@@ -56,6 +56,30 @@ public class RoadTests : GameTest
 	}
 
 	[Fact]
+	public void WithTheDoubleJumpPickupASecondSwipeUpInTheAirJumpsOnceMore()
+	{
+		Race();
+		float ground = Y;
+		// The top of a jump whose swipes up come 8 frames apart.
+		float Top(int swipes)
+		{
+			float top = Y;
+			Run("swipe up");
+			for (int i = 1; i < swipes; i++) { Run("frames 8", "swipe up"); top = Mathf.Max(top, Y); }
+			for (int i = 0; i < 300 && Car.isJump; i++) { Run("frames 1"); top = Mathf.Max(top, Y); }
+			Assert.Equal(ground, Y, 2);
+			return top;
+		}
+		float single = Top(1);
+		Assert.Equal(single, Top(2), 1);
+		Ahead(Road.jumpDouble, 4);
+		Until(() => Car.isDoubleJump, 100);
+		float twice = Top(2);
+		Assert.True(twice > single + 1);
+		Assert.Equal(twice, Top(3), 1);
+	}
+
+	[Fact]
 	public void CoinsAndPickupsInTheLaneGiveTheirEffectsAndHudTimers()
 	{
 		Race();
