@@ -11,6 +11,7 @@ public static class Runner
 	public static void Build(string prefsFile)
 	{
 		Player.Reset();
+		AlleTro.Bridge.Reset();
 		PlayerPrefs.FilePath = prefsFile;
 		Scene.Build();
 	}
@@ -84,6 +85,7 @@ public static class Runner
 		var sb = new StringBuilder("panels:");
 		foreach (var p in Gui.panels.Where(p => p.Value.activeInHierarchy)) sb.Append(' ').Append(p.Key);
 		if (Gui.panels["panelLoad"].activeInHierarchy) sb.Append(" loading=" + (int)(GUIController.instance.loadingBar.value * 100) + "%");
+		if (GUIController.instance.guiWait.IsPanelWait()) sb.Append(" wait");
 		sb.AppendLine();
 		foreach (var p in Gui.panels.Where(p => p.Value.activeInHierarchy))
 		{

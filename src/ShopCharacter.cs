@@ -84,6 +84,7 @@ public class ShopCharacter : MonoBehaviour
 	public int maxFreeBoxes = 3;
 	public float freeBoxMinutes = 60;
 	public float freeBoxResetHours = 24;
+	public int freeCoinsAmount = 250;
 
 	[Space(10)]
 	public int[] buyCoinsAmount = { 1000, 5000, 15000, 50000 };
@@ -91,6 +92,8 @@ public class ShopCharacter : MonoBehaviour
 	public string[] buyCoinsIds = { "com.calvonia.dirtbikesurvival.coins01", "com.calvonia.dirtbikesurvival.coins02", "com.calvonia.dirtbikesurvival.coins03", "com.calvonia.dirtbikesurvival.coins04" };
 	public string[] buyBucksIds = { "com.calvonia.dirtbikesurvival.bucks01", "com.calvonia.dirtbikesurvival.bucks02", "com.calvonia.dirtbikesurvival.bucks03", "com.calvonia.dirtbikesurvival.bucks04" };
 	public string starterPackId = "com.calvonia.dirtbikesurvival.packstarter";
+	public string noAdsId = "com.calvonia.dirtbikesurvival.noads", coinsx2Id = "com.calvonia.dirtbikesurvival.doublecoins";
+	public string allSkinsId = "com.calvonia.dirtbikesurvival.pack02", allCarsId = "com.calvonia.dirtbikesurvival.pack03";
 	public Purchases.Pack[] packs = {
 		new Purchases.Pack { Id = "com.calvonia.dirtbikesurvival.pack_01", ImpulsesAmount = 3, ShieldsAmount = 3, MultipliersAmount = 3, BucksAmount = 50, CoinsAmount = 10000 },
 		new Purchases.Pack { Id = "com.calvonia.dirtbikesurvival.packstarter", ImpulsesAmount = 1, ShieldsAmount = 1, MultipliersAmount = 1, BucksAmount = 10, CoinsAmount = 2000 },
@@ -113,7 +116,7 @@ public class ShopCharacter : MonoBehaviour
 		for (int i = 0; i < players.Length; i++)
 		{
 			CharacterData c = players[i];
-			c.isUnLock |= GameData.LoadUnlockCar(i) || GameData.LoadUnlockCarBox(i);
+			c.isUnLock |= GameData.LoadUnlockCar(i) || GameData.LoadUnlockCarBox(i) || GameData.LoadUnlockAllCars();
 			c.nitroLevel = GameData.LoadNitroLevel(i);
 			c.magnetLevel = GameData.LoadMagnetLevel(i);
 			c.multScoreLevel = GameData.LoadMultScoreLevel(i);
@@ -121,8 +124,12 @@ public class ShopCharacter : MonoBehaviour
 			c.iniRot = c.player.transform.rotation;
 		}
 		for (int i = 0; i < skins.Length; i++)
-			skins[i].isUnLock |= GameData.LoadUnlockSkin(i) || GameData.LoadUnlockSkinBox(i);
+			skins[i].isUnLock |= GameData.LoadUnlockSkin(i) || GameData.LoadUnlockSkinBox(i) || GameData.LoadUnlockAllSkins();
 		enemyIniPos = enemyFollow.transform.position;
+		Bridge.OnPurchaseCompleted += OnPurchaseCompleted;
+		Bridge.OnPurchaseFailed += OnPurchaseFailed;
+		Bridge.OnRestoreCompleted += OnRestoreCompleted;
+		Bridge.OnIncentivizedAdCompleted += OnVideoCompleted;
 	}
 
 	//Per race state, reset when a race ends
@@ -436,12 +443,102 @@ public class ShopCharacter : MonoBehaviour
 	public void FreeCoins() { ShowVideo("free-coins", "FreeCoins"); }
 	public void FreeSaveMe() { ShowVideo("save-me", "SaveMe"); }
 
+	//With no ad ready, one is fetched for the next tap
 	void ShowVideo(string tag, string affiliation)
 	{
 		if (!Bridge.isAvailableHZIncentivizedAd(tag))
+		{
+			Bridge.fetchHZIncentivizedAd(tag);
 			return;
+		}
 		CurrentAffiliation = affiliation;
 		Bridge.showHZVideoAd(tag);
+	}
+
+	void OnVideoCompleted(string tag)
+	{
+		if (CurrentAffiliation == "SaveMe")
+			GUICallbacks.instance.OnGPSaveMeVideoComplete();
+		else if (CurrentAffiliation == "FreeBox")
+		{
+			GameData.SaveFreeBoxUsedTime();
+			GameData.SaveFreeBoxCount(GameData.LoadFreeBoxCount() + 1);
+			GameData.SaveToDisk();
+			GUIController.instance.FreeBox();
+			GUIController.instance.OpenPanelReward(GUIController.RewardType.Box);
+		}
+		else if (CurrentAffiliation == "FreeCoins")
+			AddCoins(freeCoinsAmount, "Video");
+		CurrentAffiliation = null;
+	}
+	#endregion
+
+	#region STORE
+	//The store's answer to Bridge.buyProduct: the catalogue's coins, bucks, pack or unlock
+	void OnPurchaseCompleted(string id)
+	{
+		int coins = System.Array.IndexOf(buyCoinsIds, id), bucks = System.Array.IndexOf(buyBucksIds, id);
+		Purchases.Pack pack = GetPackWithId(id);
+		if (coins >= 0)
+			AddCoins(buyCoinsAmount[coins], "Store");
+		if (bucks >= 0)
+			AddBills(buyBillsAmount[bucks], "Store");
+		if (pack != null)
+		{
+			AddImpulses(pack.ImpulsesAmount);
+			AddShields(pack.ShieldsAmount);
+			GameController.Instance.GotFullMultiply(pack.MultipliersAmount);
+			AddBills(pack.BucksAmount, "Store");
+			AddCoins(pack.CoinsAmount, "Store");
+			GameData.SavePackUnlocked(id, true);
+		}
+		Unlock(id);
+		GameData.AddPurchaseOfType(PriceType.RealMoney);
+		EndPurchase(bucks >= 0);
+	}
+
+	void OnPurchaseFailed(string id) { EndPurchase(false); }
+
+	//From the save-me dialog, the bucks bought pay for the revive held there; without them it ends
+	//as declining does
+	void EndPurchase(bool bucksBought)
+	{
+		buying = false;
+		GameData.SaveToDisk();
+		if (!GameData.LoadBuyingNutsFromSaveMe())
+			return;
+		GameData.SaveBuyingNutsFromSaveMe(false);
+		if (bucksBought)
+			GUICallbacks.instance.OnClickGPSaveMe();
+		else
+			GameController.Instance.ResetSaveMe();
+	}
+
+	//The ids the store still owns: the non-consumables among them come back
+	void OnRestoreCompleted(string[] ids)
+	{
+		foreach (string id in ids)
+			Unlock(id);
+		GameData.SaveToDisk();
+		GUIController.instance.ClosePanelWait();
+	}
+
+	void Unlock(string id)
+	{
+		if (id == noAdsId)
+			GameData.SaveNoAds(GameController.Instance.noAds = true);
+		else if (id == coinsx2Id)
+			GameData.SaveCoinsx2(GameController.Instance.coinsx2 = true);
+		else if (id == allCarsId)
+		{
+			GameData.SaveUnlockAllCars(true);
+			System.Array.ForEach(players, p => p.isUnLock = true);
+		}
+		else if (id == allSkinsId)
+		{
+			GameData.SaveUnlockAllSkins(true);
+			System.Array.ForEach(skins, s => s.isUnLock = true);
+		}
 	}
 	#endregion
 

@@ -127,6 +127,8 @@ public class ServicesTests : GameTest
 			Assert.True(GameData.LoadShowingLeaderboard());
 			Runner.Run("click OnClickOMRateUs");
 			Runner.Run("click OnClickOMRestore");
+			Runner.Run("frames 60");
+			Assert.False(Gui.guiWait.IsPanelWait());
 			Runner.Run("click OnClickMail");
 		}
 		finally { Console.SetError(stderr); }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using AlleTro;
 using UnityEngine;
 using Xunit;
 
@@ -106,13 +107,50 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void ARealMoneyPackStaysUnpaid()
+	public void PacksAndNoAdsAnsweredUnpaidGrantNothing()
 	{
 		Start();
 		int[] before = Owned();
-		Run("click OnClickOpenShopIni", "click OnClickOpenShopCoins", "click OnClickPackCoins 1", "click OnClickOpenShopBills", "click OnClickPackBills 0", "frames 60");
-		Assert.True(ShopCharacter.instance.buying);
+		Run("click OnClickOpenShopIni", "click OnClickOpenShopCoins", "click OnClickPackCoins 1", "click OnClickOpenShopBills", "click OnClickPackBills 0",
+			"click OnClickOpenIni", "click OnClickMMNoAds", "frames 60");
+		Assert.Equal(3, Bridge.Log.Count(l => l.StartsWith("buyProduct")));
+		Assert.False(ShopCharacter.instance.buying);
 		Assert.Equal(before, Owned());
+		Assert.False(GameData.LoadNoAds() || GameController.Instance.noAds);
+	}
+
+	[Fact]
+	public void BucksBoughtFromTheSaveMeDialogPayForTheRevive()
+	{
+		Race(empty: false, saveMeUsed: true);
+		Until(() => GUIController.instance.IsPanelSaveMe());
+		GameData.SaveBill(0);
+		Ga.bill = 0;
+		int cost = Game.GetSaveMeCost();
+		Bridge.StorePays = true;
+		Run("click OnClickGPSaveMe", "frames 10");
+		Assert.True(GUIController.instance.panelDialog.activeSelf);
+		Run("frames 600", "click OnDialogDone", "frames 60");
+		Assert.Equal(ShopCharacter.instance.buyBillsAmount[0] - cost, GameData.LoadBill());
+		Assert.True(Ga.life > 0 && Game.PlayerIsRunning() && !GUIController.instance.IsPanelSaveMe());
+		Assert.False(ShopCharacter.instance.buying || GameData.LoadBuyingNutsFromSaveMe());
+	}
+
+	// The video's answer opens a box; the next one waits freeBoxMinutes, and a full count waits for the reset.
+	[Fact]
+	public void TheFreeBoxVideoOpensABoxAndStartsItsTimer()
+	{
+		long now = DateTime.UtcNow.Ticks;
+		ShopCharacter s = Start("FreeBoxCount=" + 3, "FreeBoxResetTime=" + (now - 25 * TimeSpan.TicksPerHour));
+		Run("click OnClickMMFreeBox");
+		Assert.True(GUIController.instance.panelReward.activeSelf && GUIController.instance.box.activeSelf);
+		Assert.Equal(1, GameData.LoadFreeBoxCount());
+		Assert.True(s.GetNextFreeBoxTime() > DateTime.UtcNow.AddMinutes(s.freeBoxMinutes - 1));
+		Run("click OnPlayerTapsBoxRewardPanel", "frames 90", "click OnPlayerTapsBoxRewardPanel");
+		Assert.False(GUIController.instance.panelReward.activeSelf);
+		Run("click OnClickMMFreeBox", "frames 10");
+		Assert.False(GUIController.instance.panelReward.activeSelf);
+		Assert.Equal(1, GameData.LoadFreeBoxCount());
 	}
 
 	[Fact]
@@ -124,25 +162,6 @@ public class ShopTests : GameTest
 		Assert.Same(s.players[2].player, GameController.Instance.GetPlayerController().gameObject);
 		Assert.False(s.players[0].player.activeSelf);
 		Assert.Contains("race: distance=", Runner.Run("show"));
-	}
-
-	// The free box: a limited number per period, one per freeBoxMinutes, counted again after freeBoxResetHours.
-	[Fact]
-	public void FreeBoxTimingFollowsTheSavedKeys()
-	{
-		long now = DateTime.UtcNow.Ticks, hour = TimeSpan.TicksPerHour;
-		ShopCharacter s = Start("FreeBoxCount=3", "FreeBoxResetTime=" + (now - 25 * hour), "FreeBoxUsedTime=" + (now - 2 * hour));
-		Assert.Equal(0, GameData.LoadFreeBoxCount());
-		Assert.True(s.IsFreeBoxAvailable());
-		s.FreeBox();
-		Assert.Null(s.CurrentAffiliation);
-		s = Start("FreeBoxCount=3", "FreeBoxResetTime=" + now, "FreeBoxUsedTime=" + (now - 2 * hour));
-		Assert.True(s.MaxFreeBoxes());
-		Assert.False(s.IsFreeBoxAvailable());
-		s = Start("FreeBoxCount=1", "FreeBoxResetTime=" + now, "FreeBoxUsedTime=" + (now - hour / 6));
-		Assert.False(s.IsFreeBoxAvailable());
-		Assert.Equal(new DateTime(now - hour / 6).AddMinutes(s.freeBoxMinutes), s.GetNextFreeBoxTime());
-		Assert.Equal(1, GameData.LoadFreeBoxCount());
 	}
 
 	[Fact]

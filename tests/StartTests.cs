@@ -77,17 +77,29 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void SaveMePaidInBillsRevivesTheCarAndTheAdDoesNothing()
+	public void SaveMePaidInBillsRevivesTheCar()
 	{
 		Race(empty: false, saveMeUsed: true);
 		Crash();
 		int bills = GameData.LoadBill(), cost = Game.GetSaveMeCost();
 		Assert.True(cost > 0);
-		Run("click OnClickGPSaveMeVideo");
-		Assert.True(Gui.IsPanelSaveMe() && Ga.life <= 0);
 		Run("click OnClickGPSaveMe", "frames 60");
 		Assert.Equal(bills - cost, GameData.LoadBill());
 		Assert.True(Ga.life > 0 && Game.PlayerIsRunning() && Gui.panelPlay.activeSelf && !Gui.IsPanelSaveMe());
+	}
+
+	[Fact]
+	public void TheSaveMeVideoRevivesTheCarAndTheRaceGoesOn()
+	{
+		Race(empty: false, saveMeUsed: true);
+		Crash();
+		int bills = GameData.LoadBill();
+		Run("click OnClickGPSaveMeVideo", "frames 120");
+		Assert.True(Ga.life > 0 && Game.PlayerIsRunning() && Gui.panelPlay.activeSelf && !Gui.IsPanelSaveMe());
+		float z = Car.transform.position.z;
+		Run("frames 60");
+		Assert.True(Car.transform.position.z > z + 1);
+		Assert.Equal(bills, GameData.LoadBill());
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
-// Stand-in for the native bridge (store, ads, analytics, share, mail, leaderboard, Game Center): unpaid store, no ads, never signed in; calls are logged.
+// Stand-in for the native bridge (store, ads, analytics, share, mail, leaderboard, Game Center): the store answers unpaid
+// (only a test's own call makes it pay), a rewarded ad is ready once fetched and completes when shown, interstitials and
+// banners are only logged, Game Center is never signed in; calls are logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,6 +11,18 @@ namespace AlleTro {
 		public static readonly List<string> Log = new List<string>();
 		public static event Action<string, string> BannerAdDisplayListenerDelegate;
 		public static event Action<string, bool> OnPackageInstalled;
+		public static event Action<string> OnPurchaseCompleted, OnPurchaseFailed, OnIncentivizedAdCompleted;
+		public static event Action<string[]> OnRestoreCompleted;
+		// Set by a test only: the store is loaded and reachable, and answers buyProduct as paid.
+		public static bool StorePays;
+		static readonly HashSet<string> fetchedAds = new HashSet<string>();
+
+		// A new start of the app: no listeners, an unpaid store, no ad fetched.
+		public static void Reset() {
+			OnPackageInstalled = null; BannerAdDisplayListenerDelegate = null;
+			OnPurchaseCompleted = OnPurchaseFailed = OnIncentivizedAdCompleted = null; OnRestoreCompleted = null;
+			StorePays = false; fetchedAds.Clear(); Log.Clear();
+		}
 
 		internal static void Write(string call, params object[] args) {
 			string line = call + "(" + string.Join(", ", args) + ")";
@@ -20,17 +34,26 @@ namespace AlleTro {
 		public static void logEventGoogleAnalytics(string category, string action, string label) { Write("logEventGoogleAnalytics", category, action, label); }
 		public static void logScreenGoogleAnalytics(string screen) { Write("logScreenGoogleAnalytics", screen); }
 
-		public static bool IsStoreLoaded { get { return false; } }
-		public static bool IsConnected { get { return false; } }
+		public static bool IsStoreLoaded { get { return StorePays; } }
+		public static bool IsConnected { get { return StorePays; } }
 		public static void loadStore() { Write("loadStore"); }
-		public static void buyProduct(string productId) { Write("buyProduct", productId); }
-		public static void restorePurchases() { Write("restorePurchases"); }
+		public static void buyProduct(string productId) {
+			Write("buyProduct", productId);
+			(StorePays ? OnPurchaseCompleted : OnPurchaseFailed)?.Invoke(productId);
+		}
+		public static void restorePurchases() {
+			Write("restorePurchases");
+			OnRestoreCompleted?.Invoke(new string[0]);
+		}
 		public static string getProductLocalizedPrice(string productId) { return ""; }
 		public static void viewStoreProduct(string url) { Write("viewStoreProduct", url); }
 
-		public static bool isAvailableHZIncentivizedAd(string tag) { return false; }
-		public static void fetchHZIncentivizedAd(string tag) { Write("fetchHZIncentivizedAd", tag); }
-		public static void showHZVideoAd(string tag) { Write("showHZVideoAd", tag); }
+		public static bool isAvailableHZIncentivizedAd(string tag) { return fetchedAds.Contains(tag); }
+		public static void fetchHZIncentivizedAd(string tag) { Write("fetchHZIncentivizedAd", tag); fetchedAds.Add(tag); }
+		public static void showHZVideoAd(string tag) {
+			Write("showHZVideoAd", tag);
+			if (fetchedAds.Remove(tag)) OnIncentivizedAdCompleted?.Invoke(tag);
+		}
 		public static void showHZInterstitialAd(string tag) { Write("showHZInterstitialAd", tag); }
 		public static void showHZBannerAd(BannerPosition position, string tag) { Write("showHZBannerAd", position, tag); }
 		public static void hideHZBannerAd() { Write("hideHZBannerAd"); }
