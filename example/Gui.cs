@@ -12,14 +12,14 @@ static class Gui
 	// Which panel a reference sits on, by its name; the first match wins, the rest sit on the main menu.
 	static readonly (string, string)[] Panels = {
 		("", "^(guiWait|camera)"), ("panelLoad", "^loadingBar$"), ("panelSaveMe", "^saveMe"), ("panelDialog", "^dialog"),
-		("panelInfoMission", "InfoMission"), ("panelInfoRecord", "^(recordLb|skinRecord)"), ("panelScore", "^(final|highScore$|skinScore)"),
+		("panelInfoMission", "(?i)InfoMission"), ("panelInfoRecord", "^(recordLb|skinRecord)"), ("panelScore", "^(final|highScore$|skinScore)"),
 		("panelOptions", "Options$|^(restoreButton|restoreLabel|leaderboardText)$"), ("panelBuyBoxInfo", "^boxInfoReward"),
 		("panelReward", "^(box(Info)?(Btt|Particles|InParticles|ItemBack2?|Impulse|Shield|FullMultiply|Coin|Bill|PackCoin|PackBill|Car|Skin)?$|textBox|textRewardCl)"),
 		("panelBuyBox", "^box"), ("panelCoins", "^buyCoins(Amount|Price|Buttons)"), ("panelBills", "^buyBills(Amount|Price|Buttons)"),
 		("panelBuyConsum", "^(impulse|shield|fullMultiply)(Price|CoinPrice|BillPrice|Amount)$|^consTotalCoins$|^item(s3D|Backs)$"),
 		("panelShop", "^buy(Coins|Bills|Consum|Box)Btt|^(consum|box|coin|bill)Spark$"),
 		("panelUpgrades", "^(nitro|magnet|multScore)(Button|Price|CoinPrice|BillPrice)$|Bars$|^upgradeSpark$"),
-		("panelPlayer", "^(pedestal3D|buyUpgradeBtt(Active)?|(car|skin)Spark|buy(Car|Skin)BttActive)$"), ("panelSkin", "^skin|Skin"), ("panelCar", "^car|Car"),
+		("panelPlayer", "^(pedestal3D|buy(Car|Skin|Upgrade)Btt(Active)?|(car|skin)Spark)$"), ("panelSkin", "^skin|Skin"), ("panelCar", "^car|Car"),
 		("panelPause", "GP$|GP\\d|DM2|DMpause|^reward2?3D$"), ("panelMissionDaily", "DM"), ("panelMissionCollect", "CL"),
 		("panelMissionGP", "MM\\d?$|^buyMission(Labels|Buttons|Prices)"), ("panelMission", "^buyMission|^(gp|daily|weekly)Spark$"),
 		("panelConsumibles", "^(showConsumibles|consumible)"),
@@ -45,6 +45,9 @@ static class Gui
 			p.SetActive(f.Name == "panelLoad");
 			f.SetValue(gui, panels[f.Name] = p);
 		}
+		// A sub-panel sits under the panel whose Open method shows it with its siblings.
+		foreach (var (parent, subs) in new[] { ("panelPlayer", "Skin Car Upgrades"), ("panelMission", "MissionGP MissionDaily MissionCollect"), ("panelShop", "Coins Bills BuyConsum BuyBox") })
+			foreach (string sub in subs.Split(' ')) panels["panel" + sub].transform.SetParent(panels[parent].transform, false);
 		var rules = Panels.Select(r => (r.Item1 == "" ? root.transform : panels[r.Item1].transform, new Regex(r.Item2))).ToList();
 		ShopCharacter shop = Scene.Find<ShopCharacter>();
 		int cars = shop.players.Length, skins = shop.skins.Length;
@@ -62,8 +65,9 @@ static class Gui
 		gui.guiWait.cameraGUI = gui.cameraGUI;
 		gui.guiWait.cameraGUI3D = gui.cameraGUI3D;
 		gui.skinZoom = new Vector2[cars];
-		Grid(gui.gridCar, gui.buyCarBtt, cars, gui);
-		Grid(gui.gridSkin, gui.buySkinBtt, skins, gui);
+		Grid(gui.gridCar, cars, gui);
+		Grid(gui.gridSkin, skins, gui);
+		Scene.Obj("freeBoxTimer", gui.freeBoxParentText.transform, typeof(UILabel), typeof(BoxTimer));
 		foreach (GameObject b in new[] { gui.soundBttMM, gui.soundBttGP })
 			foreach (string s in new[] { "ON", "OFF" }) Scene.Obj(s, b.transform, typeof(UISprite));
 		foreach (GameController.TutorialStep st in Scene.Find<GameController>().tutorialSteps)
@@ -88,14 +92,12 @@ static class Gui
 		if (name == "box") g.AddComponent<Animation>();
 	}
 
-	// A carousel: a blank, one element per car or skin, and its buy button last, 10 apart along x in front of the GUI camera.
-	static void Grid(GUIGrid grid, GameObject buy, int n, GUIController gui)
+	// A carousel: one element (a button that buys it) per car or skin between two ends, each end showing the one at the other end so the wrap is seamless; 10 apart along x in front of the GUI camera.
+	static void Grid(GUIGrid grid, int n, GUIController gui)
 	{
 		grid.gameObject.AddComponent<UICenterOnChild>();
 		grid.guiCamera = gui.cameraGUI.GetComponent<Camera>();
 		grid.minScale = 0.7f; grid.speedScale = 5; grid.focusedIndex = 1;
-		for (int i = 0; i <= n; i++) Scene.Obj(i == 0 ? "blank" : "element" + (i - 1), grid.transform, new Vector3(10 * i, 0, 0));
-		buy.transform.SetParent(grid.transform, false);
-		buy.transform.localPosition = new Vector3(10 * (n + 1), 0, 0);
+		grid.elements = Enumerable.Range(0, n + 2).Select(i => Scene.Obj("element" + (i + n - 1) % n, grid.transform, new Vector3(10 * i, 0, 0), typeof(UISprite), typeof(UIButton)).transform).ToArray();
 	}
 }

@@ -22,7 +22,7 @@ public static class Runner
 	}
 	static void Touch(TouchPhase phase, Vector2 pos) => Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = pos });
 
-	// One command: frames N [NAME] (N frames, or fewer once the GUI object NAME shows) | key A|D|W|Q | swipe left|right|up | tap | click HANDLER [INDEX] | focus | show.
+	// One command: frames N [NAME] (N frames, or fewer once the GUI object NAME shows) | key A|D|W|Q | swipe left|right|up | tap | click HANDLER [INDEX] | focus | seed N (Random's seed, which the game's start sets from the clock) | show.
 	public static string Run(string command)
 	{
 		string[] a = command.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -41,6 +41,7 @@ public static class Runner
 				Input.SetTouches(); break;
 			case "click": Click(a[1], a.Length > 2 ? int.Parse(a[2]) : 0); break;
 			case "focus": Player.SetFocus(false); Frames(1); Player.SetFocus(true); Frames(1); break;
+			case "seed": UnityEngine.Random.seed = int.Parse(a[1]); break;
 			case "show": return Show();
 			default: return "unknown command: " + command + "\n";
 		}
@@ -60,16 +61,17 @@ public static class Runner
 		Frames(1);
 	}
 
-	// An NGUI button's click: UIButton.current is the button, then its handler runs on the object that has it.
+	// An NGUI button's click (on a carousel, its centred element): UIButton.current is the button, then its handler runs on the object that has it.
 	static void Click(string handler, int index)
 	{
 		string button = handler switch
 		{
-			"OnClickMMBuyCar" => "buyCarBtt", "OnClickMMBuySkin" => "buySkinBtt", "OnClickMMBuyMission" => "buyMissionButtons",
+			"OnClickMMBuyCar" => "gridCar", "OnClickMMBuySkin" => "gridSkin", "OnClickMMBuyMission" => "buyMissionButtons",
 			"OnClickPackCoins" => "buyCoinsButtons", "OnClickPackBills" => "buyBillsButtons", "OnClickPack" => "bannersBtt", _ => null
 		};
 		object o = button == null ? null : typeof(GUIController).GetField(button).GetValue(GUIController.instance);
 		if (o is Array arr) o = arr.GetValue(index);
+		if (o is GUIGrid grid) o = grid.elements[grid.focusedIndex].gameObject;
 		UIButton.current = o is GameObject go ? go.GetComponent<UIButton>() : o as UIButton;
 		MonoBehaviour target = Gui.root.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(b => b.GetType().GetMethod(handler, Type.EmptyTypes) != null);
 		if (target == null) { Console.Error.WriteLine("no handler " + handler); return; }
@@ -78,7 +80,7 @@ public static class Runner
 		Frames(1);
 	}
 
-	// The active panels with their visible labels' texts, then the race as the game's own objects hold it.
+	// The active panels with their visible labels' texts, then the race and the sky as the game's own objects hold them.
 	public static string Show()
 	{
 		var sb = new StringBuilder("panels:");
@@ -87,7 +89,7 @@ public static class Runner
 		sb.AppendLine();
 		foreach (var p in Gui.panels.Where(p => p.Value.activeInHierarchy))
 		{
-			var labels = p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)).Select(l => l.name + "=" + l.text.Replace("\n", " "));
+			var labels = p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text) && l.GetComponentInParent<UIPanel>().gameObject == p.Value).Select(l => l.name + "=" + l.text.Replace("\n", " "));
 			if (labels.Any()) sb.AppendLine("  " + p.Key + ": " + string.Join(" | ", labels));
 		}
 		GameAttribute ga = GameAttribute.gameAttribute;
@@ -106,7 +108,10 @@ public static class Runner
 				.Select(e => (e.isEnemyRandomXL ? "XL " : "") + e.GetPositionStand() + " " + (e.transform.position.z - c.transform.position.z).ToString("+0;-0;0"));
 			sb.AppendLine("police: chasing " + (c.transform.position.z - GameController.Instance.enemyFollow.transform.position.z).ToString("0") + " behind; ahead: " + string.Join(", ", police));
 		}
-		sb.AppendLine(string.Format("saved: coins={0} bills={1} highscore={2} tutorial={3} sound={4}", GameData.LoadCoin(), GameData.LoadBill(), GameData.LoadHighScore(), GameData.LoadTutorial(), AudioListener.pause ? "off" : "on"));
+		var weather = new[] { ("rain", GameController.Instance.rainParticles), ("snow", GameController.Instance.snowParticles), ("lightning", GameController.Instance.lightningParticles) }.Where(w => w.Item2.activeSelf).Select(w => w.Item1);
+		sb.AppendLine(string.Format("sky: brightness={0:0.00} blend={1:0.00} weather={2}", SettingMaterial.instance.brightness, RenderSettings.skybox.GetFloat("_Blend"), string.Join(",", weather)));
+		sb.AppendLine(string.Format("saved: coins={0} bills={1} highscore={2} tutorial={3} sound={4} car={5} skin={6}", GameData.LoadCoin(), GameData.LoadBill(), GameData.LoadHighScore(), GameData.LoadTutorial(), AudioListener.pause ? "off" : "on",
+			GameData.LoadSelectPlayer(), GameData.LoadSelectSkin()));
 		return sb.ToString();
 	}
 

@@ -115,7 +115,7 @@ static class Scene
 		g.tutorialSteps = Enumerable.Range(0, steps.Length / 2).Select(i => new GameController.TutorialStep { id_NeverChange = steps[2 * i], text = steps[2 * i + 1] }).ToArray();
 		foreach (string p in "cloud bill road newspaper dust rain snow lightning".Split(' '))
 			typeof(GameController).GetField(p + "Particles").SetValue(g, Obj(p + "Particles", go.transform, typeof(ParticleSystem), typeof(EllipsoidParticleEmitter)));
-		Set(go.GetComponent<SettingMaterial>(), m => { m.materials = new[] { new Material(), new Material() }; m.curveShader = false; });
+		Set(go.GetComponent<SettingMaterial>(), m => { m.materials = new[] { new Material(), new Material() }; });
 		go.GetComponent<DailyMission>().rewards = new[] { 100, 200, 300, 500, 0 }.Select((a, i) => new DailyMission.Reward { item = a == 0 ? DailyMission.RewardType.Box : DailyMission.RewardType.Coin, amount = a == 0 ? 1 : a }).ToArray();
 		go.GetComponent<CollectMission>().missions = new[] { (10, CollectMission.RewardType.Coin, 500), (20, CollectMission.RewardType.Impulse, 2), (30, CollectMission.RewardType.Bill, 5) }
 			.Select(m => new CollectMission.Mission { amount = m.Item1, reward = new CollectMission.Reward { item = m.Item2, amount = m.Item3 } }).ToArray();

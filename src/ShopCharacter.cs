@@ -144,8 +144,10 @@ public class ShopCharacter : MonoBehaviour
 	public bool AllSkinsUnlocked() { return System.Array.TrueForAll(skins, s => s.isUnLock); }
 
 	//The selection may be a locked car or skin on preview: Play asks IsCurrent*Unlocked
+	//A carousel's end child passes -1 or the count: it shows the last or the first one
 	public void SelectCar(int i)
 	{
+		i = (i + players.Length) % players.Length;
 		GameData.SaveSelectPlayer(i);
 		for (int n = 0; n < players.Length; n++)
 			players[n].player.SetActive(n == i);
@@ -154,6 +156,7 @@ public class ShopCharacter : MonoBehaviour
 
 	public void SelectSkin(int i)
 	{
+		i = (i + skins.Length) % skins.Length;
 		GameData.SaveSelectSkin(i);
 		ApplySkin();
 	}

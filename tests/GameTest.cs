@@ -22,6 +22,13 @@ public abstract class GameTest : IDisposable
 		Assert.True(done());
 	}
 
+	// The scene built and its first frame run: the game's start seeds Random from the clock (SettingMaterial.InitCurve), so the seed
+	// is set again for the same road on every run (19: a road the car drives 300 m on untouched).
+	protected void Build()
+	{
+		Runner.Build(prefs);
+		Run("frames 1", "seed 19");
+	}
 	// The prefs the game reads say the tutorial is done.
 	protected void SkipTutorial()
 	{
@@ -33,7 +40,7 @@ public abstract class GameTest : IDisposable
 	{
 		SkipTutorial();
 		if (saveMeUsed) GameData.SaveUsedSaveMe(true);
-		Runner.Build(prefs);
+		Build();
 	}
 	// A race after the tutorial; an empty road when the test lays its own items.
 	protected void Race(bool empty = true, bool saveMeUsed = false)

@@ -211,4 +211,17 @@ public class RoadTests : GameTest
 		Assert.Equal("Bill", Lay(21));
 		Assert.Equal("Nitro", Lay(27));
 	}
+
+	// A minute of day, the fall of night with its rain or snow and lightning, half a minute of night, then day again.
+	[Fact]
+	public void DayGoesToNightWithRainOrSnowAndBackInAboutTwoMinutes()
+	{
+		Race();
+		SettingMaterial sky = SettingMaterial.instance;
+		float day = sky.brightness;
+		Until(() => Game.rainParticles.activeSelf || Game.snowParticles.activeSelf, 5000);
+		Assert.True(sky.IsNight() && Game.rainParticles.activeSelf != Game.snowParticles.activeSelf && Game.lightningParticles.activeSelf);
+		Until(() => sky.brightness >= day - 0.01f, 3000);
+		Assert.False(Game.rainParticles.activeSelf || Game.snowParticles.activeSelf || Game.lightningParticles.activeSelf);
+	}
 }

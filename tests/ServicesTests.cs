@@ -16,7 +16,7 @@ public class ServicesTests : GameTest
 	// A (re)start of the app on the same prefs file, up to the main menu.
 	void Boot()
 	{
-		Runner.Build(prefs);
+		Build();
 		Runner.Run("frames 300");
 		Bridge.Log.Clear();
 	}

@@ -192,4 +192,27 @@ public class StartTests : GameTest
 		Assert.Equal(1, GameData.LoadImpulses());
 		Assert.Equal(coins - ShopCharacter.instance.impulse.price, GameData.LoadCoin());
 	}
+
+	// A carousel's end shows the car or skin at the other end: swiping past it wraps round.
+	[Fact]
+	public void SwipingPastEitherEndOfTheCarouselsWrapsRoundAndPlayStartsWithTheCar()
+	{
+		Start();
+		ShopCharacter shop = ShopCharacter.instance;
+		int last = shop.players.Length - 1;
+		Run("frames 60|click OnClickOpenPlayer|frames 70|swipe right|frames 30");
+		Assert.Equal(last, shop.GetSelectedCar());
+		Run("swipe left|frames 30");
+		Assert.Equal(0, shop.GetSelectedCar());
+		Run("swipe right|frames 30|click OnClickMMBuyCar|click OnClickOpenPlayerSkin|frames 70|swipe right|frames 30");
+		Assert.Equal(shop.skins.Length - 1, shop.GetSelectedSkin());
+		Run("swipe left|frames 30");
+		Assert.Equal(0, shop.GetSelectedSkin());
+		Run("click OnClickOpenIni|click OnClickPlay");
+		Until(() => Game.PlayerIsRunning());
+		Assert.Same(shop.players[last].player, Car.gameObject);
+		Start();
+		Run("frames 60");
+		Assert.True(Gui.panelIni.activeSelf);
+	}
 }

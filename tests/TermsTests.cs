@@ -14,7 +14,7 @@ public class TermsTests : GameTest
 	{
 		SkipTutorial();
 		foreach (var (k, v) in saved) PlayerPrefs.SetInt(k, v);
-		Runner.Build(prefs);
+		Build();
 		Runner.Run("frames 300");
 	}
 
