@@ -48,7 +48,7 @@ public static class Runner
 		return "";
 	}
 
-	// A finger down, moved 200 px, lifted; on a carousel NGUI's scroll view then centres the next element.
+	// A finger down, moved 200 px, lifted; on a carousel NGUI's scroll view then centres the next element, and with no finger down a frame later the carousel wraps if that is an end.
 	static void Swipe(string dir)
 	{
 		Vector2 from = new Vector2(Screen.width / 2, Screen.height / 2), d = dir == "left" ? new Vector2(-200, 0) : dir == "right" ? new Vector2(200, 0) : new Vector2(0, 200);
@@ -57,7 +57,7 @@ public static class Runner
 		Touch(TouchPhase.Ended, from + d); Frames(1);
 		Input.SetTouches();
 		foreach (GUIGrid g in Gui.root.GetComponentsInChildren<GUIGrid>())
-			if (dir != "up") g.FocusOn(g.GetFocusedElement() + (dir == "left" ? 1 : -1));
+			if (dir != "up") { g.FocusOn(g.GetFocusedElement() + (dir == "left" ? 1 : -1)); Frames(1); }
 		Frames(1);
 	}
 
