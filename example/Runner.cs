@@ -23,7 +23,7 @@ public static class Runner
 	}
 	static void Touch(TouchPhase phase, Vector2 pos) => Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = pos });
 
-	// One command: frames N [NAME] (N frames, or fewer once the GUI object NAME shows) | key A|D|W|Q | swipe left|right|up | tap | click HANDLER [INDEX] | focus | show.
+	// One command: frames N [NAME] (N frames, or fewer once the GUI object NAME shows) | key A|D|W|Q | swipe left|right|up | tap | click HANDLER [INDEX] | focus | seed N (Random's seed, which the game's start sets from the clock) | show.
 	public static string Run(string command)
 	{
 		string[] a = command.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -42,13 +42,14 @@ public static class Runner
 				Input.SetTouches(); break;
 			case "click": Click(a[1], a.Length > 2 ? int.Parse(a[2]) : 0); break;
 			case "focus": Player.SetFocus(false); Frames(1); Player.SetFocus(true); Frames(1); break;
+			case "seed": UnityEngine.Random.seed = int.Parse(a[1]); break;
 			case "show": return Show();
 			default: return "unknown command: " + command + "\n";
 		}
 		return "";
 	}
 
-	// A finger down, moved 200 px, lifted; on a carousel NGUI's scroll view then centres the next element.
+	// A finger down, moved 200 px, lifted; on a carousel NGUI's scroll view then centres the next element, and with no finger down a frame later the carousel wraps if that is an end.
 	static void Swipe(string dir)
 	{
 		Vector2 from = new Vector2(Screen.width / 2, Screen.height / 2), d = dir == "left" ? new Vector2(-200, 0) : dir == "right" ? new Vector2(200, 0) : new Vector2(0, 200);
@@ -57,20 +58,21 @@ public static class Runner
 		Touch(TouchPhase.Ended, from + d); Frames(1);
 		Input.SetTouches();
 		foreach (GUIGrid g in Gui.root.GetComponentsInChildren<GUIGrid>())
-			if (dir != "up") g.FocusOn(g.GetFocusedElement() + (dir == "left" ? 1 : -1));
+			if (dir != "up") { g.FocusOn(g.GetFocusedElement() + (dir == "left" ? 1 : -1)); Frames(1); }
 		Frames(1);
 	}
 
-	// An NGUI button's click: UIButton.current is the button, then its handler runs on the object that has it.
+	// An NGUI button's click (on a carousel, its centred element): UIButton.current is the button, then its handler runs on the object that has it.
 	static void Click(string handler, int index)
 	{
 		string button = handler switch
 		{
-			"OnClickMMBuyCar" => "buyCarBtt", "OnClickMMBuySkin" => "buySkinBtt", "OnClickMMBuyMission" => "buyMissionButtons",
+			"OnClickMMBuyCar" => "gridCar", "OnClickMMBuySkin" => "gridSkin", "OnClickMMBuyMission" => "buyMissionButtons",
 			"OnClickPackCoins" => "buyCoinsButtons", "OnClickPackBills" => "buyBillsButtons", "OnClickPack" => "bannersBtt", _ => null
 		};
 		object o = button == null ? null : typeof(GUIController).GetField(button).GetValue(GUIController.instance);
 		if (o is Array arr) o = arr.GetValue(index);
+		if (o is GUIGrid grid) o = grid.elements[grid.focusedIndex].gameObject;
 		UIButton.current = o is GameObject go ? go.GetComponent<UIButton>() : o as UIButton;
 		MonoBehaviour target = Gui.root.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(b => b.GetType().GetMethod(handler, Type.EmptyTypes) != null);
 		if (target == null) { Console.Error.WriteLine("no handler " + handler); return; }
@@ -79,7 +81,7 @@ public static class Runner
 		Frames(1);
 	}
 
-	// The active panels with their visible labels' texts, then the race as the game's own objects hold it.
+	// The active panels with their visible labels' texts, then the race and the sky as the game's own objects hold them.
 	public static string Show()
 	{
 		var sb = new StringBuilder("panels:");
@@ -89,7 +91,7 @@ public static class Runner
 		sb.AppendLine();
 		foreach (var p in Gui.panels.Where(p => p.Value.activeInHierarchy))
 		{
-			var labels = p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text)).Select(l => l.name + "=" + l.text.Replace("\n", " "));
+			var labels = p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled && !string.IsNullOrEmpty(l.text) && l.GetComponentInParent<UIPanel>().gameObject == p.Value).Select(l => l.name + "=" + l.text.Replace("\n", " "));
 			if (labels.Any()) sb.AppendLine("  " + p.Key + ": " + string.Join(" | ", labels));
 		}
 		GameAttribute ga = GameAttribute.gameAttribute;
@@ -108,7 +110,10 @@ public static class Runner
 				.Select(e => (e.isEnemyRandomXL ? "XL " : "") + e.GetPositionStand() + " " + (e.transform.position.z - c.transform.position.z).ToString("+0;-0;0"));
 			sb.AppendLine("police: chasing " + (c.transform.position.z - GameController.Instance.enemyFollow.transform.position.z).ToString("0") + " behind; ahead: " + string.Join(", ", police));
 		}
-		sb.AppendLine(string.Format("saved: coins={0} bills={1} highscore={2} tutorial={3} sound={4}", GameData.LoadCoin(), GameData.LoadBill(), GameData.LoadHighScore(), GameData.LoadTutorial(), AudioListener.pause ? "off" : "on"));
+		var weather = new[] { ("rain", GameController.Instance.rainParticles), ("snow", GameController.Instance.snowParticles), ("lightning", GameController.Instance.lightningParticles) }.Where(w => w.Item2.activeSelf).Select(w => w.Item1);
+		sb.AppendLine(string.Format("sky: brightness={0:0.00} blend={1:0.00} weather={2}", SettingMaterial.instance.brightness, RenderSettings.skybox.GetFloat("_Blend"), string.Join(",", weather)));
+		sb.AppendLine(string.Format("saved: coins={0} bills={1} highscore={2} tutorial={3} sound={4} car={5} skin={6}", GameData.LoadCoin(), GameData.LoadBill(), GameData.LoadHighScore(), GameData.LoadTutorial(), AudioListener.pause ? "off" : "on",
+			GameData.LoadSelectPlayer(), GameData.LoadSelectSkin()));
 		return sb.ToString();
 	}
 
