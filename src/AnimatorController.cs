@@ -92,12 +92,14 @@ public class AnimatorController : MonoBehaviour {
 		ResetLastStateVar();
 
 		// The idle state sets the wheel animators' dead bool, which stops the wheels while
-		// standing. It does this on front and rear only, not on extra.
+		// standing.
 		characterAnimator.SetBool(animatorIdle, true);
         if(wheelAnimatorFront != null)
             wheelAnimatorFront.SetBool(animatorDead, true);
         if (wheelAnimatorRear != null)
             wheelAnimatorRear.SetBool(animatorDead, true);
+        if (wheelAnimatorExtra != null)
+            wheelAnimatorExtra.SetBool(animatorDead, true);
 		
 		SetLastStateVar(animatorIdle);
 	}

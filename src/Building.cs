@@ -155,6 +155,8 @@ public class Building : MonoBehaviour {
 			AtrezoAttrs attr = GetAtrezoAttr(nAtrezo);
 			//Set first position and rotation
 			InitAtrezoPosRot(atz.obj, attr);
+			// Shown again here, since a run that hid it when not moving may have come before.
+			atz.obj.gameObject.SetActive(true);
 			
 			//Moving Atrezo, Move only if i have movingAttrs
 			if(IsMovingAtrezo(attr)){

@@ -713,7 +713,7 @@ public class Controller : MonoBehaviour
 				Item it = ObstacleInsideBounds();
 				if(it != null)
 				{
-					transform.position = new Vector3(transform.position.x, it.GetBoxMax().y + this.GetBoxCenter().y + this.GetBoxSize().y/2, transform.position.z);
+					transform.position = new Vector3(transform.position.x, it.GetBoxMax().y - this.GetBoxCenter().y + this.GetBoxSize().y/2, transform.position.z);
 					posForce = 3;
 				}
 				else
@@ -1615,7 +1615,7 @@ public class Controller : MonoBehaviour
 
 
 		GameAttribute.gameAttribute.ScoreAdd(GameController.Instance.scoreAddItem, "ITEM" + '\n' + "+");
-		StartCoroutine(CancelSprint());
+		StartCoroutine("CancelSprint");
 	}
 	
 	IEnumerator CancelSprint()
@@ -1734,7 +1734,7 @@ public class Controller : MonoBehaviour
 		// Timers of all power-ups count down only while playing and not paused.
 		timeMagnet = time + GameData.LoadMagnetLevel(GameController.Instance.selectPlayer) * GameController.Instance.magnetTimeFactor;
 		GameAttribute.gameAttribute.ScoreAdd(GameController.Instance.scoreAddItem, "ITEM" + '\n' + "+");
-		StartCoroutine(CancleMagnet());
+		StartCoroutine("CancleMagnet");
 	}
 	
 	IEnumerator CancleMagnet()
@@ -1768,7 +1768,7 @@ public class Controller : MonoBehaviour
 		isDoubleJump = true;
 		timeJump = time;
 		GameAttribute.gameAttribute.ScoreAdd(GameController.Instance.scoreAddItem, "ITEM" + '\n' + "+");
-		StartCoroutine(CancleJumpDouble());
+		StartCoroutine("CancleJumpDouble");
 	}
 	
 	IEnumerator CancleJumpDouble()
@@ -1797,7 +1797,7 @@ public class Controller : MonoBehaviour
 		isMultiply = true;
 		timeMultiply = time + GameData.LoadMultScoreLevel(GameController.Instance.selectPlayer) * GameController.Instance.multScoreTimeFactor;
 		GameAttribute.gameAttribute.ScoreAdd(GameController.Instance.scoreAddItem, "ITEM" + '\n' + "+");
-		StartCoroutine(CancleMultiply());
+		StartCoroutine("CancleMultiply");
 	}
 	
 	IEnumerator CancleMultiply()

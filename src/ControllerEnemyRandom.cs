@@ -1171,7 +1171,8 @@ public class ControllerEnemyRandom : Controller
 
     protected override void EnemyHit(Transform other)
     {
-        if (other.GetComponent<Controller>() != null)
+        // Traffic cars are Controllers too, so they are told apart first.
+        if (other.GetComponent<Controller>() != null && other.GetComponent<ControllerEnemyRandom>() == null)
         {
             // A player in sprint or impulse wrecks the car without physics.
             if (other.GetComponent<Controller>().IsSprintActive() || other.GetComponent<Controller>().IsImpulseActive()) { deadPhysics = false; }

@@ -98,11 +98,11 @@ public class DailyMission : MonoBehaviour {
 		GameData.SaveToDisk();
 		SoundManager.Instance.Play("BuyClick");
 		
+		//GA, before a new mission can replace the reward
+		AlleTro.Bridge.logEventGoogleAnalytics("Daily Mission Complete", "Reward", "x" + currentReward.amount + " " + currentReward.item);
+		
 		CheckTimeDailyMission();
 		GUIController.instance.UpdateDailyMission();
-		
-		//GA
-		AlleTro.Bridge.logEventGoogleAnalytics("Daily Mission Complete", "Reward", "x" + currentReward.amount + " " + currentReward.item);
 	}
 	
 	public void NewMission()

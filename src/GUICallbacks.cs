@@ -507,8 +507,9 @@ public class GUICallbacks : MonoBehaviour
 					// Picks the first pack, in array order, that closes the gap, so buyBucksIds
 					// and buyBillsAmount must be index-aligned and ordered smallest first to offer
 					// the cheapest enough pack. If no pack is big enough no dialog opens and the
-					// countdown stays paused.
-					for ( int i = 0 ; i < ShopCharacter.Instance.buyBucksIds.Length ; i++ )
+					// countdown resumes.
+					int i = 0;
+					for ( ; i < ShopCharacter.Instance.buyBucksIds.Length ; i++ )
 					{
 						if ( totalBillsCurrent + ShopCharacter.instance.buyBillsAmount[ i ] >= GameController.Instance.GetSaveMeCost() )
 						{
@@ -536,6 +537,8 @@ public class GUICallbacks : MonoBehaviour
 							}
 						}
 					}
+					if ( i == ShopCharacter.Instance.buyBucksIds.Length )
+						GameController.Instance.ResumeSaveMeCountDown();
 				}
 			}
 		}

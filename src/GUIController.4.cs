@@ -263,16 +263,20 @@ public partial class GUIController : MonoBehaviour {
 		// overlay was up.
 		CameraFollow.instace.gameObject.GetComponent<Camera> ().enabled = true;
 		// The reward panel is reopened only when the info panel was opened from it.
-		// lastPanelIsReward is set in OpenPanelBuyBoxInfo and is not cleared here.
+		// lastPanelIsReward is set in OpenPanelBuyBoxInfo and cleared here once used.
 		if (lastPanelIsReward) {
 			OpenPanelReward(GUIController.RewardType.Box);
+			lastPanelIsReward = false;
 		}
 		box.SetActive(true);
 		// The shop box model comes back only when the buy box tab is still open and the reward
 		// panel is not covering it. If the reward panel was reopened just above, the model stays
-		// hidden.
+		// hidden. On the start panel the free box comes back the same way.
 		if(IsPanelBuyBox() && !IsPanelReward()){
 			box3D.SetActive(true);
+		}else if(IsPanelIni() && !IsPanelReward()){
+			freeBox3D.SetActive(true);
+			freeBoxParentText.SetActive(true);
 		}
 
 		// Rewinds the box's "Open" clip to its first frame and samples it, so the box model shows
@@ -496,10 +500,9 @@ public partial class GUIController : MonoBehaviour {
 		// The run in progress is ended before the new one starts.
 		GameController.Instance.EndPlaying();
 		// Stops any Play coroutine that is already running before starting a new one, so two runs
-		// never overlap. StopCoroutine is given a new enumerator here, so whether it matches the
-		// one already running is decided by Unity.
-		GameController.Instance.StopCoroutine(GameController.Instance.Play());
-		GameController.Instance.StartCoroutine(GameController.Instance.Play());
+		// never overlap. Both go by name, since a coroutine is stopped by the name it was started with.
+		GameController.Instance.StopCoroutine("Play");
+		GameController.Instance.StartCoroutine("Play");
 	}	
 	
 	public void StartPlaying()

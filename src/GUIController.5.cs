@@ -270,9 +270,9 @@ public partial class GUIController : MonoBehaviour
 
     public void ShowScoreReward()
     {
-        // Shows X1 only when the mission multiplier is 1 or less and no full multiply is active.
-        // An active full multiply alone is enough to reach the other branch.
-        if (Missions.instance.GetScoreMultiplyReward() <= 1 && (GameController.Instance.GetPlayerController() == null || !GameController.Instance.GetPlayerController().IsFullMultiplyActive()))
+        // Shows X1 only when the mission multiplier is 1 or less and no multiply is active. An
+        // active multiply or full multiply alone is enough to reach the other branch.
+        if (Missions.instance.GetScoreMultiplyReward() <= 1 && (GameController.Instance.GetPlayerController() == null || (!GameController.Instance.GetPlayerController().IsFullMultiplyActive() && !GameController.Instance.GetPlayerController().IsMultiplyActive())))
         {
             this.x2score.text = "X1";
         }

@@ -229,10 +229,12 @@ public partial class GUIController : MonoBehaviour {
             } else {
                 yield return 0;
             }
-            TextAdd(nextTextAdd, nextTextAddCoins);
-            // The queue is cleared after TextAdd so that TextAdd reads the stored values first.
+            // The queue is cleared before TextAdd, so a text that TextAdd queues again is kept.
+            string text = nextTextAdd;
+            bool addCoins = nextTextAddCoins;
             nextTextAdd = string.Empty;
             nextTextAddCoins = false;
+            TextAdd(text, addCoins);
         }
     }
 	

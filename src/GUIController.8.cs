@@ -147,12 +147,12 @@ public partial class GUIController : MonoBehaviour {
 			return "News";
 		} else if (IsPanelPause()) {
 			return "Pause";
+		} else if (IsPanelDialog()) {
+			return "BuyDialog";
 		} else if (IsPanelSaveMe()) {
 			return "SaveMe";
 		} else if (IsPanelPlay()) {
 			return "Gameplay";
-		} else if (IsPanelDialog()) {
-			return "BuyDialog";
 		} else if (IsPanelWait()) {
 			return "Waiting";
 		} else if (IsPanelInfoRecord()) {

@@ -107,8 +107,9 @@ public class GUIResolution : MonoBehaviour {
 			float aspect = (float)Screen.width / (float)Screen.height;
 			float deviceAspect = (float)deviceList [device].width / (float)deviceList [device].height;
 			float aspectDiff = Mathf.Abs (aspect - deviceAspect);
-			// When the screen is rotated relative to the entry, its width becomes the height.
-			if( aspectDiff > 0.01f ) {
+			// When the screen is rotated relative to the entry (its rotated aspect is the nearer
+			// one, as GetResolution chose it), its width becomes the height.
+			if( Mathf.Abs (aspect - 1f / deviceAspect) < aspectDiff ) {
 				manualHeight = (int)(width * deviceList [device].pixelSize);
 			}
 		}

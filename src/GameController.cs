@@ -517,7 +517,7 @@ public class GameController : MonoBehaviour
 				{
 					if (GameAttribute.gameAttribute.life > 0)
 					{
-						if (!enemyRandInitialized && EnemyManager.Instance.MaxRandomEnemies > 0)
+						if (!enemyRandInitialized)
 						{
 							if (Instance.raceTime > initEnemyRandomTime)
 							{

@@ -17,6 +17,15 @@ public class MenuGameplayMissionUpdater : MonoBehaviour
 		Missions.Instance.OnMissionGroupCompleted += new Missions.MissionGroupCompletedEventHandler(OnMissionGroupFinished);
 	}
 
+	private void OnDestroy()
+	{
+		// The missions may be gone first when the whole scene closes.
+		if (Missions.instance == null)
+			return;
+		Missions.instance.OnMissionCompleted -= new Missions.MissionCompletedEventHandler(OnMissionFinished);
+		Missions.instance.OnMissionGroupCompleted -= new Missions.MissionGroupCompletedEventHandler(OnMissionGroupFinished);
+	}
+
 	private void OnEnable()
 	{
 		progressText = Missions.instance.GetLanguageSource().GetTermTranslation( "TEXTOS/MISSION_PROGRESS" );

@@ -46,6 +46,7 @@ public class Missions : MonoBehaviour {
 	private List<string> oneActionMissions;
 
 	private List<MissionData> missions;
+	private List<string> missionTerms;
 
 	private int missionGroup = 0;
 	private int nMissionsInGroup = 3;
@@ -98,6 +99,11 @@ public class Missions : MonoBehaviour {
 		this.StartMissionAttributes ();
 	}
 
+	void OnDestroy () {
+		if (this.source != null)
+			this.source.Event_OnSourceUpdateFromGoogle -= ImportMissions;
+	}
+
 	private void StartMissionAttributes() {
 		this.missionsProgress [totalDistKey] = (float)GameData.LoadTotalDistance();
 		this.missionsProgress [totalPoliceHitsKey] = (float)GameData.LoadTotalPoliceHits();
@@ -119,6 +125,7 @@ public class Missions : MonoBehaviour {
 	void ImportMissions (LanguageSource source) 
 	{
 		missions = new List<MissionData>();
+		missionTerms = new List<string>();
 		List<string> terms = source.GetTermsList();
 		foreach (string term in terms)
 		{
@@ -132,6 +139,7 @@ public class Missions : MonoBehaviour {
 				if (result)
 				{
 					missions.Add(new MissionData(termData[0], amount));
+					missionTerms.Add(term);
 				}
 				else
 				{
@@ -299,9 +307,8 @@ public class Missions : MonoBehaviour {
 	}
 
 	public string GetKey(int numMission) {
-		// Indexes the raw term list, which may include terms that were skipped as missions, so
-		// indices can differ from the missions list.
-		return source.GetTermsList() [numMission];
+		// The term of the mission at that index, whatever other terms stand between.
+		return missionTerms [numMission];
 	}
 
 	public LanguageSource GetLanguageSource () {

@@ -12,7 +12,7 @@ public class TunnelObj2 : MonoBehaviour {
 
 	// Use this for initialization
 	public void Awake () {
-		posIni = this.transform.localScale;
+		posIni = this.transform.localPosition;
 		this.enabled = false;
 		model.SetActive(false);
 	}
@@ -20,13 +20,13 @@ public class TunnelObj2 : MonoBehaviour {
 	// Update is called once per frame
 	public void Update () {
 		if(enabled)
-			transform.Translate(speed * transform.forward, Space.Self);
+			transform.Translate(speed * transform.forward, Space.World);
 	}
 
 	public void Enable(){
 		// Integer Random.Range excludes 4, so three of the four values pass and activate.
 		if(Random.Range(0, 4) < 3){
-			this.transform.localScale = posIni;
+			this.transform.localPosition = posIni;
 			this.enabled = true;
 			model.SetActive(true);
 		}
@@ -34,7 +34,7 @@ public class TunnelObj2 : MonoBehaviour {
 
 	public void Disable(){
 		this.enabled = false;
-		model.SetActive(true);
+		model.SetActive(false);
 	}
 
 }

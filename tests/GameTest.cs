@@ -42,11 +42,12 @@ public abstract class GameTest : IDisposable
 		if (saveMeUsed) GameData.SaveUsedSaveMe(true);
 		Build();
 	}
-	// A race after the tutorial; an empty road when the test lays its own items.
-	protected void Race(bool empty = true, bool saveMeUsed = false)
+	// A race after the tutorial; an empty road when the test lays its own items; `scene` changes the scene before the race.
+	protected void Race(bool empty = true, bool saveMeUsed = false, Action scene = null)
 	{
 		Start(saveMeUsed);
 		if (empty) Road.patterns = new[] { "... ... ... ... ... ..." };
+		scene?.Invoke();
 		Run("frames 30", "click OnClickPlay");
 		Until(() => Game.PlayerIsRunning());
 	}

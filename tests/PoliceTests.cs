@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -31,11 +32,13 @@ public class PoliceTests : GameTest
 	}
 
 	// The XL enemy is forced once enemyXLtimeMax seconds have passed since the police ahead started (min = max leaves
-	// out its odds); ramming it gives the XL score and coins.
-	[Fact]
-	public void TheXLEnemyAppearsWhenDueAndRammingItGivesTheXLReward()
+	// out its odds); ramming it gives the XL score and coins. A car with no random police still meets it.
+	[Theory]
+	[InlineData(3)]
+	[InlineData(0)]
+	public void TheXLEnemyAppearsWhenDueAndRammingItGivesTheXLReward(int randomEnemies)
 	{
-		Race();
+		Race(scene: () => typeof(EnemyManager).GetField("maxRandomEnemies", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(EnemyManager.Instance, randomEnemies));
 		Game.enemyXLtimeMin = Game.enemyXLtimeMax = 8;
 		Until(() => Game.enemyRandom.Count > 0, 300);
 		float start = Time.time;

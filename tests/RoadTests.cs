@@ -108,6 +108,25 @@ public class RoadTests : GameTest
 		Assert.All(bars.Zip(before), p => Assert.True(p.First.value > 0 && p.First.value < p.Second));
 	}
 
+	// A power-up taken again while it lasts starts its time anew, and that time still runs down a second a second.
+	[Fact]
+	public void APowerUpTakenAgainWhileItLastsCountsDownOnce()
+	{
+		Race();
+		foreach (var (item, time) in new (GameObject, System.Func<float>)[] { (Road.nitro, () => Car.timeSprint), (Road.magnet, () => Car.timeMagnet), (Road.multiply, () => Car.timeMultiply) })
+		{
+			Ahead(item, 4);
+			Until(() => time() > 0, 100);
+			Run("frames 30");
+			float t = time();
+			Ahead(item, 4);
+			Until(() => time() > t, 100);
+			t = time();
+			Run("frames 60");
+			Assert.InRange(t - time(), 0.9f, 1.1f);
+		}
+	}
+
 	[Fact]
 	public void TheMultiplierDoublesTheScoreGainOfTheDistanceDriven()
 	{

@@ -92,6 +92,23 @@ public class ShopTests : GameTest
 		Assert.False(g.panelReward.activeSelf);
 	}
 
+	// The box info closes back to what it was opened from: the start panel with its free box, or the reward panel once
+	// (left for the menu, it is not shown again on the next visit to the box tab).
+	[Fact]
+	public void TheBoxInfoClosesBackToThePanelItWasOpenedFrom()
+	{
+		Start("Coin=1500");
+		GUIController g = GUIController.instance;
+		Run("click OnClickMMOpenBoxInfo", "click OnClickMMCloseBoxInfo");
+		Assert.True(g.panelIni.activeSelf && g.freeBox3D.activeSelf && g.freeBoxParentText.activeSelf);
+		Run("click OnClickOpenShopIni", "click OnClickOpenShopBox", "click OnClickMMBuyBox", "click OnClickMMOpenBoxInfo");
+		Assert.False(g.panelReward.activeSelf);
+		Run("click OnClickMMCloseBoxInfo");
+		Assert.True(g.panelReward.activeSelf);
+		Run("click OnClickOpenIni", "click OnClickOpenShopIni", "click OnClickOpenShopConsum", "click OnClickOpenShopBox");
+		Assert.True(g.IsPanelBuyBox() && !g.panelReward.activeSelf);
+	}
+
 	[Fact]
 	public void APurchaseThePlayerCannotAffordChangesNothing()
 	{

@@ -178,6 +178,35 @@ public class StartTests : GameTest
 		Assert.True(Ga.life <= 0);
 	}
 
+	// A revive dearer than the bills with the largest pack opens no dialog: its countdown goes on and ends the race.
+	[Fact]
+	public void ARevivePastEveryPackOpensNoDialogAndItsCountdownGoesOn()
+	{
+		Race(empty: false, saveMeUsed: true);
+		Crash();
+		GameData.SaveBill(0);
+		Ga.bill = 0;
+		Ga.saveMeCount = ShopCharacter.instance.buyBillsAmount.Max();
+		Run("click OnClickGPSaveMe", "frames 10");
+		Assert.False(Gui.panelDialog.activeSelf);
+		Until(() => !Gui.IsPanelSaveMe(), 1200);
+		Assert.True(Ga.life <= 0);
+	}
+
+	// Play pressed twice runs one intro and one race: the car drives a second at the race's speed, scored once.
+	[Fact]
+	public void PlayPressedTwiceStartsOneRace()
+	{
+		Start();
+		Road.patterns = new[] { "... ... ... ... ... ..." };
+		Run("frames 30", "click OnClickPlay", "click OnClickPlay");
+		Until(() => Game.PlayerIsRunning());
+		float d = Ga.distance, z = Car.transform.position.z;
+		Run("frames 60");
+		Assert.Equal(Ga.speed, Car.transform.position.z - z, 1);
+		Assert.Equal(Ga.speed * Missions.instance.GetScoreMultiplyReward(), Ga.distance - d, 1);
+	}
+
 	[Fact]
 	public void ARaceUnderTheHighScoreKeepsItAndSkipsTheRecord()
 	{

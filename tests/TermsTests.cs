@@ -156,7 +156,13 @@ public class TermsTests : GameTest
 			Assert.Equal(int.Parse(d[1]), Missions.instance.GetMissionObjective(n++));
 		}
 		Assert.Equal(24, n);
-		Assert.Equal("TEXTOS/MISSION_PROGRESS", Missions.instance.GetKey(n)); // the whole list is indexed
+		// A term that is no mission, standing before them, leaves each mission its own term.
+		var list = (System.Collections.Generic.List<TermData>)typeof(LanguageSource).GetField("mTerms", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(LocalizationManager.Sources[0]);
+		TermData other = list.Find(t => t.Term == "TEXTOS/MISSION_PROGRESS");
+		list.Remove(other);
+		list.Insert(0, other);
+		try { Start(); Assert.Equal(terms[0], Missions.instance.GetKey(0)); }
+		finally { list.Remove(other); list.Insert(terms.IndexOf(other.Term), other); }
 		Assert.True(Missions.instance.IsOneRaceMission(0) && !Missions.instance.IsOneRaceMission(6) && Missions.instance.IsOneActionMission(8));
 	}
 

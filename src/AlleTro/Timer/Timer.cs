@@ -14,8 +14,9 @@ namespace AlleTro.Timer {
 
         internal void UpdateTimer(float deltaTime) {
 
-            // A one-shot timer stops here for good once its time is reached.
-            if (TimerOutOfDate) return;
+            // A one-shot timer stops here for good once its time is reached. A periodic one goes on,
+            // firing once a frame until it has caught up after a long frame.
+            if (TimerOutOfDate && !isPeriodic) return;
 
             timePassedSinceTimerStart += deltaTime;
             if (timePassedSinceTimerStart >= timeOut) {
