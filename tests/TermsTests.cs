@@ -4,7 +4,7 @@ using I2.Loc;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the game's texts and missions come from the I2 terms.
+// The jobs of the texts: the game's texts and missions come from the I2 terms.
 public class TermsTests : GameTest
 {
 	static string T(string term) => LocalizationManager.Sources[0].GetTermTranslation(term);
