@@ -1051,7 +1051,7 @@ public class Controller : MonoBehaviour
 			if (directInput == DirectionInput.Right)
 	        {
 				// A TunnelEntrance2L tunnel blocks the middle-to-right move. TunnelEntrance2R does
-				// the same for left at 987.
+				// the same for the left move below.
 				if(!(isTunnel && tunnelType == Item.TypeItem.TunnelEntrance2L))
 				{
 					SendInput();
@@ -2185,7 +2185,7 @@ public class Controller : MonoBehaviour
 			{
 				if(!isJump)
 				{
-					ParabJump(1.0f);
+					ParabJump(parabolicJumpRampToGround);
 				}
 
 				DisableShadow();
@@ -2230,7 +2230,7 @@ public class Controller : MonoBehaviour
 			{
 				if(!isJump)
 				{
-					ParabJump(2.0f);	
+					ParabJump(parabolicJumpRampToPlatform);	
 				}
 				
 				if (ShopCharacter.instance.charactersWithBones && animatorController)
@@ -2291,7 +2291,7 @@ public class Controller : MonoBehaviour
 			{
 				if(!isJump)
 				{
-					ParabJump(2.0f);
+					ParabJump(parabolicJumpPlatformToGround);
 				}
 
 				if (ShopCharacter.instance.charactersWithBones && animatorController)
@@ -3037,8 +3037,8 @@ public class Controller : MonoBehaviour
 		Vector3 itBoxMax = it.GetBoxMax();    
 		Vector3 itBoxMin = it.GetBoxMin();      
 		
-		// Checks the car's x and points near the lane edges. Example: lane size 3.6 gives offsets
-		// of ±1.7.
+		// Checks the car's x and points near the lane edges. Example: lane size 1.8 gives offsets
+		// of ±0.8.
 		float offsetX = GameController.Instance.GetSizeLaneX() / 2 - 0.1f;
 		
 		if((itBoxMax.x > thisPos.x && itBoxMin.x < thisPos.x) ||

@@ -13,7 +13,7 @@ public class ControllerEnemyFollow : Controller
 
     
     float angleSkid;
-    float deltaTime;
+    float slowDownTime;
 
 
     bool slowingDown;
@@ -163,7 +163,7 @@ public class ControllerEnemyFollow : Controller
             UpdateAnimationSpeed(1.0f);
 
             slowingDown = false;
-            deltaTime = 0;
+            slowDownTime = 0;
             
             // The approach speed starts above the player's, so the gap closes until UpdateSpeed
             // reaches the follow distance.
@@ -209,12 +209,12 @@ public class ControllerEnemyFollow : Controller
             {
                 slowingDown = true;
 
-                deltaTime += Time.deltaTime;
+                slowDownTime += Time.deltaTime;
 
                 // The speed falls 15 units per second from speed + speedInc. With speedInc 2 the
                 // car reaches speed + 1 after about 0.067 s, snaps to the player's speed, and
                 // stops approaching.
-                float f = GameAttribute.gameAttribute.speed + speedInc - 15.0f * deltaTime ;
+                float f = GameAttribute.gameAttribute.speed + speedInc - 15.0f * slowDownTime ;
 
                 if (f > GameAttribute.gameAttribute.speed + speedInc / 2.0f)
                 {

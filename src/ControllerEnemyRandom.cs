@@ -232,7 +232,7 @@ public class ControllerEnemyRandom : Controller
 
     public void Disable()
     {
-        Stop(default(Vector3));
+        Stop();
         DisablePhysics();
         gameObject.SetActive(false);
     }
@@ -556,7 +556,7 @@ public class ControllerEnemyRandom : Controller
         Vector3 max = it.GetBoxMax();
         Vector3 min = it.GetBoxMin();
         // Overlap is tested at the lane center and at both edges, 0.1 inside half the lane width.
-        // A 3-wide lane puts the edges 1.4 from the center.
+        // With lanes 1.8 wide (GetSizeLaneX) the edges are 0.8 from the center.
         float distSizeLane = GameController.Instance.GetSizeLaneX() / 2 - 0.1f;
         bool hasRamp = it.IsRamp();
         // A ramp blocks only in a side lane, and only when it is less than visibleDist ahead.
@@ -868,7 +868,7 @@ public class ControllerEnemyRandom : Controller
         {
             if (PhysicsEnabled() || IsRunning())
             {
-                Stop(default(Vector3));
+                Stop();
                 DisablePhysics();
             }
         }
@@ -919,13 +919,13 @@ public class ControllerEnemyRandom : Controller
         }
         
        
-        List<GameObject> objectControllerList2 = EnemyManager.Instance.GetAllRandomEnemies();
-        for (int i = 0; i < objectControllerList2.Count; i++)
+        List<GameObject> randomEnemies = EnemyManager.Instance.GetAllRandomEnemies();
+        for (int i = 0; i < randomEnemies.Count; i++)
         {
             // Skips itself by name, so traffic cars need distinct names.
-            if(objectControllerList2[i].name != gameObject.name)
+            if(randomEnemies[i].name != gameObject.name)
             {
-                Item it = objectControllerList2[i].GetComponent<Item>();
+                Item it = randomEnemies[i].GetComponent<Item>();
                 Vector3 max = it.GetBoxMax();
                 Vector3 min = it.GetBoxMin();
                 // One box length of margin on each side keeps new cars from spawning on top of
@@ -1031,7 +1031,7 @@ public class ControllerEnemyRandom : Controller
                 {
                     hitDir = Vector3.zero;
                     SetTorqueMag(GetTorqueMagSkid());
-                    Stop(default(Vector3));
+                    Stop();
                 }
             }
         }
@@ -1043,10 +1043,10 @@ public class ControllerEnemyRandom : Controller
             zPlayer = GameController.Instance.GetPlayerController().transform.position.z;
             if (transform.position.z > zReach)
             {
-                Transform otherIsRamp = CheckFrontRamp(transform.position);
+                Transform frontRamp = CheckFrontRamp(transform.position);
                 // Near a ramp, a crossing, or with someone close behind, the car speeds up by 2
                 // steps per tick, up to base speed, so it does not linger there.
-                if (reachingPlayerBlocked || otherIsRamp != null || IsRamp() || IsNearCrossRoad(GameController.Instance.nearCrossDistBefore, GameController.Instance.nearCrossDistAfter))
+                if (reachingPlayerBlocked || frontRamp != null || IsRamp() || IsNearCrossRoad(GameController.Instance.nearCrossDistBefore, GameController.Instance.nearCrossDistAfter))
                 {
                     float speedToAdd = speedAdd * 2;
                     if (speedMove + speedToAdd < GameAttribute.gameAttribute.GetSpeedWithoutEffects())

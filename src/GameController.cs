@@ -482,23 +482,23 @@ public class GameController : MonoBehaviour
 		enemyRandomXL.transform.position = posStartEnemies;
 	}
 
-	public void GotImpulse(int num)
+	public void GotImpulse(int amount)
 	{
-		ShopCharacter.instance.SetImpulsesOwned(ShopCharacter.instance.GetImpulsesOwned() + num);
+		ShopCharacter.instance.SetImpulsesOwned(ShopCharacter.instance.GetImpulsesOwned() + amount);
 		GameData.SaveImpulses(ShopCharacter.instance.GetImpulsesOwned());
 		GameData.SaveToDisk();
 	}
 
-	public void GotShield(int num)
+	public void GotShield(int amount)
 	{
-		ShopCharacter.instance.SetShieldsOwned(ShopCharacter.instance.GetShieldsOwned() + num);
+		ShopCharacter.instance.SetShieldsOwned(ShopCharacter.instance.GetShieldsOwned() + amount);
 		GameData.SaveShields(ShopCharacter.instance.GetShieldsOwned());
 		GameData.SaveToDisk();
 	}
 
-	public void GotFullMultiply(int num)
+	public void GotFullMultiply(int amount)
 	{
-		ShopCharacter.instance.SetFullMultiplysOwned(ShopCharacter.instance.GetFullMultiplysOwned() + num);
+		ShopCharacter.instance.SetFullMultiplysOwned(ShopCharacter.instance.GetFullMultiplysOwned() + amount);
 		GameData.SaveFullMultiplys(ShopCharacter.instance.GetFullMultiplysOwned());
 		GameData.SaveToDisk();
 	}
@@ -1017,7 +1017,7 @@ public class GameController : MonoBehaviour
 	{
 		if (tutorialStep < tutorialSteps.Length)
 		{
-			bool batstepSet = false;
+			bool stepShown = false;
 			foreach (TutorialStep step in tutorialSteps)
 			{
 				if (step.IsDone())
@@ -1029,7 +1029,7 @@ public class GameController : MonoBehaviour
 				}
 				else
 				{
-					if (batstepSet)
+					if (stepShown)
 					{
 						if (step.gui != null)
 						{
@@ -1038,12 +1038,12 @@ public class GameController : MonoBehaviour
 					}
 					else
 					{
-						batstepSet = true;
+						stepShown = true;
 						TutorialGUIStep(step);
 					}
 				}
 			}
-			if(!batstepSet)
+			if(!stepShown)
 			{
 				GUIController.instance.DisableTutorialBack();
 				GUIController.instance.DisableTutorialText();

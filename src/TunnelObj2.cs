@@ -8,18 +8,18 @@ public class TunnelObj2 : MonoBehaviour {
 	public GameObject model;
 
 	Vector3 posIni;
-	bool enabled;
+	bool moving;
 
 	// Use this for initialization
 	public void Awake () {
 		posIni = this.transform.localPosition;
-		this.enabled = false;
+		this.moving = false;
 		model.SetActive(false);
 	}
 
 	// Update is called once per frame
 	public void Update () {
-		if(enabled)
+		if(moving)
 			transform.Translate(speed * transform.forward, Space.World);
 	}
 
@@ -27,13 +27,13 @@ public class TunnelObj2 : MonoBehaviour {
 		// Integer Random.Range excludes 4, so three of the four values pass and activate.
 		if(Random.Range(0, 4) < 3){
 			this.transform.localPosition = posIni;
-			this.enabled = true;
+			this.moving = true;
 			model.SetActive(true);
 		}
 	}
 
 	public void Disable(){
-		this.enabled = false;
+		this.moving = false;
 		model.SetActive(false);
 	}
 
