@@ -26,14 +26,14 @@ public class Dialog : MonoBehaviour {
 		GUIController.instance.OpenPanelDialog(title, message, yes, no);
 		
 		// Each Create resets OnComplete, so callers must assign it after Create returns.
-		dialog.OnComplete =  delegate(bool a) { };;
+		dialog.OnComplete =  delegate(bool a) { };
 		return dialog;
 	}
 	
 	public static Dialog Create(string title, string message) {
 		Dialog dialog = Dialog.GetInstance();
 		GUIController.instance.OpenPanelDialog(title, message,  "OK", string.Empty);
-		dialog.OnComplete = delegate(bool a) { };;		
+		dialog.OnComplete = delegate(bool a) { };		
 		return dialog;
 	}
 	

@@ -90,9 +90,9 @@ public partial class GUIController : MonoBehaviour
         // Uses the same equality test as the record check above, so a tied high score is also
         // coloured as new.
         if (score == GameData.LoadHighScore())
-            this.highScore.color = (Color)this.newHighScoreColor;
+            this.highScore.color = this.newHighScoreColor;
         else
-            this.highScore.color = (Color)this.defHighScoreColor;
+            this.highScore.color = this.defHighScoreColor;
         // The count-up runs only once. After that the outer loop keeps this coroutine alive, doing
         // nothing, until play stops.
         bool labelsUpdated = false;
@@ -113,8 +113,8 @@ public partial class GUIController : MonoBehaviour
                 // of 3. A value of 0 gives a step of 0, but its counter never enters the loop, so
                 // there is no endless loop.
                 int incScore = (int)Mathf.Ceil(GameAttribute.gameAttribute.distance / 100f);
-                int incCoins = (int)Mathf.Ceil((float)GameAttribute.gameAttribute.coin / 100f);
-                int incBills = (int)Mathf.Ceil((float)GameAttribute.gameAttribute.bill / 100f);
+                int incCoins = (int)Mathf.Ceil(GameAttribute.gameAttribute.coin / 100f);
+                int incBills = (int)Mathf.Ceil(GameAttribute.gameAttribute.bill / 100f);
                 SoundManager.Instance.Play("Score");
                 // Keeps counting while any of the three counters is short of its target. It stops
                 // early if play ends.
@@ -281,12 +281,12 @@ public partial class GUIController : MonoBehaviour
             // The multipliers combine by product. For example, a mission multiplier of 3 with a
             // normal multiply becomes 6, and with a full multiply value of 5 as well it becomes
             // 30.
-            int x2 = Missions.instance.GetScoreMultiplyReward();
+            int multiplyValue = Missions.instance.GetScoreMultiplyReward();
             if (GameController.Instance.GetPlayerController() != null && GameController.Instance.GetPlayerController().IsMultiplyActive())
-                x2 *= 2;
+                multiplyValue *= 2;
             if (GameController.Instance.GetPlayerController() != null && GameController.Instance.GetPlayerController().IsFullMultiplyActive())
-                x2 *= GameController.Instance.fullMultiplyValue;
-            this.x2score.text = "X" + x2;
+                multiplyValue *= GameController.Instance.fullMultiplyValue;
+            this.x2score.text = "X" + multiplyValue;
             // Only this branch sets the colour, so the X1 branch keeps whatever colour the label
             // already has.
             this.x2score.color = Color.white;
@@ -479,8 +479,8 @@ public partial class GUIController : MonoBehaviour
                 // are shared by every timed item.
                 this.nitroIcon.spriteName = this.nitroIconName;
                 this.nitroBar.value = 1f;
-                this.nitroBackground.color = (Color)this.nitroColorBack;
-                this.nitroForeground.color = (Color)this.nitroColorFore;
+                this.nitroBackground.color = this.nitroColorBack;
+                this.nitroForeground.color = this.nitroColorFore;
                 this.nitroNumber.text = string.Empty;
                 this.ShowItemBar(this.nitroBar.transform, this.nitroIcon, this.nitroNumber);
             }
@@ -559,8 +559,8 @@ public partial class GUIController : MonoBehaviour
 
                 this.magnetIcon.spriteName = this.magnetIconName;
                 this.magnetBar.value = 1f;
-                this.magnetBackground.color = (Color)this.magnetColorBack;
-                this.magnetForeground.color = (Color)this.magnetColorFore;
+                this.magnetBackground.color = this.magnetColorBack;
+                this.magnetForeground.color = this.magnetColorFore;
                 this.magnetNumber.text = string.Empty;
                 this.ShowItemBar(this.magnetBar.transform, this.magnetIcon, this.magnetNumber);
             }
@@ -639,8 +639,8 @@ public partial class GUIController : MonoBehaviour
 
                 this.multScoreIcon.spriteName = this.multScoreIconName;
                 this.multScoreBar.value = 1f;
-                this.multScoreBackground.color = (Color)this.multScoreColorBack;
-                this.multScoreForeground.color = (Color)this.multScoreColorFore;
+                this.multScoreBackground.color = this.multScoreColorBack;
+                this.multScoreForeground.color = this.multScoreColorFore;
                 this.multScoreNumber.text = string.Empty;
                 this.ShowItemBar(this.multScoreBar.transform, this.multScoreIcon, this.multScoreNumber);
             }
@@ -717,8 +717,8 @@ public partial class GUIController : MonoBehaviour
 
                 this.impulseIcon.spriteName = this.impulseIconName;
                 this.impulseBar.value = 1f;
-                this.impulseBackground.color = (Color)this.impulseColorBack;
-                this.impulseForeground.color = (Color)this.impulseColorFore;
+                this.impulseBackground.color = this.impulseColorBack;
+                this.impulseForeground.color = this.impulseColorFore;
                 // The count is shown only when at least one impulse is owned. Otherwise the number
                 // label stays blank.
                 if (ShopCharacter.instance.GetImpulsesOwned() > 0)
@@ -801,8 +801,8 @@ public partial class GUIController : MonoBehaviour
 
                 this.shieldIcon.spriteName = this.shieldIconName;
                 this.shieldBar.value = 1f;
-                this.shieldBackground.color = (Color)this.shieldColorBack;
-                this.shieldForeground.color = (Color)this.shieldColorFore;
+                this.shieldBackground.color = this.shieldColorBack;
+                this.shieldForeground.color = this.shieldColorFore;
                 // The shield count is shown only when at least one is owned. Otherwise the label
                 // stays blank.
                 if (ShopCharacter.instance.GetShieldsOwned() > 0)

@@ -8,14 +8,13 @@ public partial class GUIController : MonoBehaviour
 {
     /// <summary>
     /// Shrinks every mission background by 0.2 per frame until its x scale drops to zero or below,
-    /// then closes the gameplay mission panel. The scale comes from the first sprite and is written
-    /// to all of them, so they stay the same size. From a starting scale of 1 this takes five
-    /// steps, ending at about zero or just below it.
+    /// then refreshes the gameplay mission tab via OpenPanelMissionGP(false) (no analytics screen
+    /// log). The scale comes from the first sprite and is written to all of them, so they stay the
+    /// same size. From a starting scale of 1 this takes six steps, ending near -0.2.
     /// </summary>
     public IEnumerator ChangeMissionGroup()
     {
-        Vector3 scaleIni = backMissionMM[0].transform.localScale;
-        Vector3 scale = scaleIni;
+        Vector3 scale = backMissionMM[0].transform.localScale;
         float dif = 0.2f;
 
 
@@ -41,9 +40,9 @@ public partial class GUIController : MonoBehaviour
             }
         }
 
-        // Called only after the loop, so the panel closes once the shrink is finished. The
-        // backgrounds are left at zero or negative scale, so whatever opens the panel again has to
-        // set their scale back.
+        // Called only after the loop, so the tab is refreshed once the shrink is finished. It
+        // re-runs UpdateMissions, sets the backgrounds to zero scale and replays their grow-in
+        // tweens.
         OpenPanelMissionGP ( false ) ;
     }
 
@@ -373,17 +372,17 @@ public partial class GUIController : MonoBehaviour
 
             if (i < rewardDM.Length)
             {
-                UILabel field = rewardDM[i];
+                UILabel rewardLabel = rewardDM[i];
 
                 // The last reward slot shows a translated text instead of an amount, to match the
                 // special reward the pause panel shows for the final day.
                 if (i < rewardDM.Length - 1)
                 {
-                    field.text = DailyMission.instance.rewards[i].amount.ToString();
+                    rewardLabel.text = DailyMission.instance.rewards[i].amount.ToString();
                 }
                 else
                 {
-                    field.text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_95");
+                    rewardLabel.text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_95");
                 }
             }
 
@@ -718,7 +717,8 @@ public partial class GUIController : MonoBehaviour
     /// <summary>
     /// Each tab opener resets all four tab tweens and turns off the three that are not used. Only
     /// the chosen tab's button and spark play forward, so one highlight animates at a time. Keep
-    /// the three openers in step when adding a tab.
+    /// the four openers (OpenPanelCoins, OpenPanelBills, OpenPanelBuyConsum, OpenPanelBuyBox) in
+    /// step when adding a tab.
     /// </summary>
     public void OpenPanelCoins()
     {

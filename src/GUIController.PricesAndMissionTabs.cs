@@ -301,32 +301,32 @@ public partial class GUIController : MonoBehaviour {
 
 	public void SetUpgradeItemsCost(){
 		//Nitro
-		int nitroLevels=GameData.LoadNitroLevel(ShopCharacter.instance.GetSelectedCar());	
+		int nitroLevel=GameData.LoadNitroLevel(ShopCharacter.instance.GetSelectedCar());	
 		// Clamp to the last table entry so a fully upgraded power-up can still be indexed; e.g.
 		// with 5 levels and a saved level of 5 the index becomes 4. SetNitroCost then sees level 5
 		// == length and shows "---" instead of that price.
-		if(nitroLevels>=ShopCharacter.instance.nitroLevels.Length){
-			nitroLevels=ShopCharacter.instance.nitroLevels.Length-1;
+		if(nitroLevel>=ShopCharacter.instance.nitroLevels.Length){
+			nitroLevel=ShopCharacter.instance.nitroLevels.Length-1;
 		}
-		SetNitroCost(ShopCharacter.instance.nitroLevels[nitroLevels].price,ShopCharacter.instance.nitroLevels[nitroLevels].priceType);
+		SetNitroCost(ShopCharacter.instance.nitroLevels[nitroLevel].price,ShopCharacter.instance.nitroLevels[nitroLevel].priceType);
 		
 		//Magnet
-		int magnetLevels=GameData.LoadMagnetLevel(ShopCharacter.instance.GetSelectedCar());		
+		int magnetLevel=GameData.LoadMagnetLevel(ShopCharacter.instance.GetSelectedCar());		
 		// Same clamp as for nitro: a saved level at or past the table length reads the last entry,
 		// and SetMagnetCost hides the price when the level equals the length.
-		if(magnetLevels>=ShopCharacter.instance.magnetLevels.Length){
-			magnetLevels=ShopCharacter.instance.magnetLevels.Length-1;
+		if(magnetLevel>=ShopCharacter.instance.magnetLevels.Length){
+			magnetLevel=ShopCharacter.instance.magnetLevels.Length-1;
 		}		
-		SetMagnetCost(ShopCharacter.instance.magnetLevels[magnetLevels].price,ShopCharacter.instance.magnetLevels[magnetLevels].priceType);
+		SetMagnetCost(ShopCharacter.instance.magnetLevels[magnetLevel].price,ShopCharacter.instance.magnetLevels[magnetLevel].priceType);
 		
 		//MultScore
-		int multScoreLevels=GameData.LoadMultScoreLevel(ShopCharacter.instance.GetSelectedCar());
+		int multScoreLevel=GameData.LoadMultScoreLevel(ShopCharacter.instance.GetSelectedCar());
 		// Same clamp as for nitro: the last entry is read once all levels are bought, and
 		// SetMultScoreCost hides the price in that case.
-		if(multScoreLevels>=ShopCharacter.instance.multScoreLevels.Length){
-			multScoreLevels=ShopCharacter.instance.multScoreLevels.Length-1;
+		if(multScoreLevel>=ShopCharacter.instance.multScoreLevels.Length){
+			multScoreLevel=ShopCharacter.instance.multScoreLevels.Length-1;
 		}
-		SetMultScoreCost(ShopCharacter.instance.multScoreLevels[multScoreLevels].price,ShopCharacter.instance.multScoreLevels[multScoreLevels].priceType);
+		SetMultScoreCost(ShopCharacter.instance.multScoreLevels[multScoreLevel].price,ShopCharacter.instance.multScoreLevels[multScoreLevel].priceType);
 	}
 
 	public void SetNitroCost(int amount,ShopCharacter.PriceType priceType) {

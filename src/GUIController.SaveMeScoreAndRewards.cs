@@ -121,10 +121,10 @@ public partial class GUIController : MonoBehaviour
 		this.SetBannerPrices();
 		// The banner displayed is the saved index as it stands. The skip rules below only affect
 		// which index is saved for next time.
-		int num = GameData.LoadPack();
+		int bannerIndex = GameData.LoadPack();
 		for (int i = 0; i < this.banners.Length; i++)
 		{
-			if (i == num)
+			if (i == bannerIndex)
 			{
 				this.banners[i].SetActive(true);
 			}
@@ -135,23 +135,23 @@ public partial class GUIController : MonoBehaviour
 		}
 		// Amount slots run impulses, shields, multipliers, bucks, coins. Banner 3 reads pack_01
 		// and banner 0 reads the starter pack.
-		if (num == 3)
+		if (bannerIndex == 3)
 		{
-			Purchases.Pack packWithId = ShopCharacter.Instance.GetPackWithId("com.calvonia.dirtbikesurvival.pack_01");
-			this.banner1Amounts[0].text = "X" + packWithId.ImpulsesAmount;
-			this.banner1Amounts[1].text = "X" + packWithId.ShieldsAmount;
-			this.banner1Amounts[2].text = "X" + packWithId.MultipliersAmount;
-			this.banner1Amounts[3].text = "X" + packWithId.BucksAmount;
-			this.banner1Amounts[4].text = "X" + packWithId.CoinsAmount;
+			Purchases.Pack pack01 = ShopCharacter.Instance.GetPackWithId("com.calvonia.dirtbikesurvival.pack_01");
+			this.banner1Amounts[0].text = "X" + pack01.ImpulsesAmount;
+			this.banner1Amounts[1].text = "X" + pack01.ShieldsAmount;
+			this.banner1Amounts[2].text = "X" + pack01.MultipliersAmount;
+			this.banner1Amounts[3].text = "X" + pack01.BucksAmount;
+			this.banner1Amounts[4].text = "X" + pack01.CoinsAmount;
 		}
-		else if (num == 0)
+		else if (bannerIndex == 0)
 		{
-			Purchases.Pack packWithId2 = ShopCharacter.Instance.GetPackWithId("com.calvonia.dirtbikesurvival.packstarter");
-			this.starterPackAmounts[0].text = "X" + packWithId2.ImpulsesAmount;
-			this.starterPackAmounts[1].text = "X" + packWithId2.ShieldsAmount;
-			this.starterPackAmounts[2].text = "X" + packWithId2.MultipliersAmount;
-			this.starterPackAmounts[3].text = "X" + packWithId2.BucksAmount;
-			this.starterPackAmounts[4].text = "X" + packWithId2.CoinsAmount;
+			Purchases.Pack starterPack = ShopCharacter.Instance.GetPackWithId("com.calvonia.dirtbikesurvival.packstarter");
+			this.starterPackAmounts[0].text = "X" + starterPack.ImpulsesAmount;
+			this.starterPackAmounts[1].text = "X" + starterPack.ShieldsAmount;
+			this.starterPackAmounts[2].text = "X" + starterPack.MultipliersAmount;
+			this.starterPackAmounts[3].text = "X" + starterPack.BucksAmount;
+			this.starterPackAmounts[4].text = "X" + starterPack.CoinsAmount;
 		}
 		do
 		{
@@ -161,28 +161,28 @@ public partial class GUIController : MonoBehaviour
 				{
 					do
 					{
-						if (num < this.banners.Length - 1)
+						if (bannerIndex < this.banners.Length - 1)
 						{
-							num++;
+							bannerIndex++;
 						}
 						else
 						{
-							num = 0;
+							bannerIndex = 0;
 						}
 					}
-					while (num == 1 && (GameData.LoadUnlockAllSkins() || ShopCharacter.instance.AllSkinsUnlocked()));
+					while (bannerIndex == 1 && (GameData.LoadUnlockAllSkins() || ShopCharacter.instance.AllSkinsUnlocked()));
 				}
-				while (num == 2 && (GameData.LoadUnlockAllCars() || ShopCharacter.instance.AllPlayersUnlocked()));
+				while (bannerIndex == 2 && (GameData.LoadUnlockAllCars() || ShopCharacter.instance.AllPlayersUnlocked()));
 			}
-			while (num == 0 && ShopCharacter.Instance.IsStarterPackUnlocked());
+			while (bannerIndex == 0 && ShopCharacter.Instance.IsStarterPackUnlocked());
 		}
-		while (num == 3 && !ShopCharacter.Instance.IsStarterPackUnlocked());
+		while (bannerIndex == 3 && !ShopCharacter.Instance.IsStarterPackUnlocked());
 		// The loops advance to the banner shown on the next visit, not this one. Index 1 is
 		// skipped once all skins are owned, 2 once all bikes are owned, 0 once the starter pack is
 		// unlocked, and 3 while it is not. Because exactly one of 0 and 3 is always skipped, the
 		// loop ends only if both indices exist in banners. Example with four banners and the
 		// starter pack unlocked: saved 3 wraps to 0, skips to 1, and 1 is saved.
-		GameData.SavePack(num);
+		GameData.SavePack(bannerIndex);
 	}
 
 	public void SetBannerPrices()
@@ -231,11 +231,11 @@ public partial class GUIController : MonoBehaviour
 			// tween's start value is.
 			tweenScale.transform.localScale = new Vector3(0f, 0f, 0f);
 		}
-		foreach (UISprite uisprite in this.backInfoMission)
+		foreach (UISprite back in this.backInfoMission)
 		{
-			uisprite.GetComponent<TweenScale>().ResetToBeginning();
-			uisprite.GetComponent<TweenScale>().PlayForward();
-			uisprite.GetComponent<TweenScale>().transform.localScale = new Vector3(0f, 0f, 0f);
+			back.GetComponent<TweenScale>().ResetToBeginning();
+			back.GetComponent<TweenScale>().PlayForward();
+			back.GetComponent<TweenScale>().transform.localScale = new Vector3(0f, 0f, 0f);
 		}
 		Bridge.logScreenGoogleAnalytics("Info Mission");
 	}
@@ -246,9 +246,8 @@ public partial class GUIController : MonoBehaviour
 		// while this one runs.
 		this.closingPanelInfoMission = true;
 		// backInfoMission[0] sets the scale for all backs, so the array must not be empty. Steps
-		// of 0.2 take a scale of 1 to zero in about five frames.
-		Vector3 scaleIni = this.backInfoMission[0].transform.localScale;
-		Vector3 scale = scaleIni;
+		// of 0.2 take a scale of 1 to about -0.2 in six frames.
+		Vector3 scale = this.backInfoMission[0].transform.localScale;
 		float dif = 0.2f;
 		while (scale.x > 0f)
 		{
@@ -268,7 +267,6 @@ public partial class GUIController : MonoBehaviour
 		}
 		this.panelInfoMission.SetActive(false);
 		this.closingPanelInfoMission = false;
-		yield break;
 	}
 
 	public bool IsPanelInfoMission()
@@ -292,8 +290,7 @@ public partial class GUIController : MonoBehaviour
 				yield return 0;
 			}
 		}
-		Vector3 scaleIni = this.backInfoMission[0].transform.localScale;
-		Vector3 scale = scaleIni;
+		Vector3 scale = this.backInfoMission[0].transform.localScale;
 		float dif = 0.2f;
 		while (scale.x > 0f)
 		{
@@ -314,7 +311,6 @@ public partial class GUIController : MonoBehaviour
 		// The group is redrawn while the backs are shrunk, and then reopened with its grow tweens.
 		this.UpdateInfoMissions(true);
 		this.OpenPanelInfoMission();
-		yield break;
 	}
 
 	public void UpdateInfoMissionScreen()
@@ -330,13 +326,13 @@ public partial class GUIController : MonoBehaviour
 		// The panel closes itself 4.5 seconds after the last group change began.
 		if (Time.time - this.changeInfoMissionGroupTime > 4.5f && !this.closingPanelInfoMission)
 		{
-			base.StartCoroutine(this.ClosePanelInfoMission());
+			this.StartCoroutine(this.ClosePanelInfoMission());
 		}
 	}
 
 	public void UpdateInfoMissions(bool missionGroupDone)
 	{
-		float num = 0f;
+		float completedRows = 0f;
 		if (Missions.instance.AllMissionsDone())
 		{
 			this.rewardInfoMissions.text = "X" + Missions.instance.GetScoreMultiplyReward();
@@ -344,10 +340,10 @@ public partial class GUIController : MonoBehaviour
 			{
 				// When every mission is done, the rows show the previous group. Example: first
 				// mission 6 and 3 per group gives indices 3, 4 and 5.
-				int index = Missions.instance.GetFirstMissionInGroup() - Missions.instance.GetNumMissionsInGroup() + i;
-				this.infoMissionLabels[i].GetComponent<I2.Loc.Localize>().SetTerm(Missions.instance.GetKey(index), string.Empty);
+				int missionIndex = Missions.instance.GetFirstMissionInGroup() - Missions.instance.GetNumMissionsInGroup() + i;
+				this.infoMissionLabels[i].GetComponent<I2.Loc.Localize>().SetTerm(Missions.instance.GetKey(missionIndex), string.Empty);
 				// A label is two thirds of its background width, so a 300 wide back gives 200.
-				this.infoMissionLabels[i].width = (int)((float)this.backInfoMission[i].width / 1.5f);
+				this.infoMissionLabels[i].width = (int)(this.backInfoMission[i].width / 1.5f);
 				this.infoMissionLabels[i].height = this.backInfoMission[i].height;
 				this.infoMissionLabels[i].color = new Color(0.8f, 0.8f, 0.8f, 0.2f);
 				this.arrowInfoMissions[i].spriteName = this.arrowCompleteSprite;
@@ -355,7 +351,7 @@ public partial class GUIController : MonoBehaviour
 				this.completeInfoMissions[i].gameObject.SetActive(true);
 				this.uncompleteInfoMissions[i].gameObject.SetActive(false);
 			}
-			num = (float)Missions.instance.GetNumMissionsInGroup();
+			completedRows = Missions.instance.GetNumMissionsInGroup();
 		}
 		else
 		{
@@ -364,25 +360,25 @@ public partial class GUIController : MonoBehaviour
 			this.rewardInfoMissions.text = "X" + (Missions.instance.GetScoreMultiplyReward() + 1);
 			for (int j = 0; j < Missions.instance.GetNumMissionsInGroup(); j++)
 			{
-				int index2 = Missions.instance.GetFirstMissionInGroup() + j;
+				int missionIndex = Missions.instance.GetFirstMissionInGroup() + j;
 				// With missionGroupDone false, every row takes the completed style and counts
 				// toward progress, whatever its saved state.
-				if (GameData.LoadMissionDone(index2) || !missionGroupDone)
+				if (GameData.LoadMissionDone(missionIndex) || !missionGroupDone)
 				{
-					this.infoMissionLabels[j].GetComponent<I2.Loc.Localize>().SetTerm(Missions.instance.GetKey(index2), string.Empty);
-					this.infoMissionLabels[j].width = (int)((float)this.backInfoMission[j].width / 1.5f);
+					this.infoMissionLabels[j].GetComponent<I2.Loc.Localize>().SetTerm(Missions.instance.GetKey(missionIndex), string.Empty);
+					this.infoMissionLabels[j].width = (int)(this.backInfoMission[j].width / 1.5f);
 					this.infoMissionLabels[j].height = this.backInfoMission[j].height;
 					this.infoMissionLabels[j].color = new Color(0.8f, 0.8f, 0.8f, 0.2f);
 					this.arrowInfoMissions[j].spriteName = this.arrowCompleteSprite;
 					this.numberArrowInfoMissions[j].text = string.Empty + (j + 1);
 					this.completeInfoMissions[j].gameObject.SetActive(true);
 					this.uncompleteInfoMissions[j].gameObject.SetActive(false);
-					num += 1f;
+					completedRows += 1f;
 				}
 				else
 				{
-					this.infoMissionLabels[j].GetComponent<I2.Loc.Localize>().SetTerm(Missions.instance.GetKey(index2), string.Empty);
-					this.infoMissionLabels[j].width = (int)((float)this.backInfoMission[j].width / 1.5f);
+					this.infoMissionLabels[j].GetComponent<I2.Loc.Localize>().SetTerm(Missions.instance.GetKey(missionIndex), string.Empty);
+					this.infoMissionLabels[j].width = (int)(this.backInfoMission[j].width / 1.5f);
 					this.infoMissionLabels[j].height = this.backInfoMission[j].height;
 					this.infoMissionLabels[j].color = Color.white;
 					this.arrowInfoMissions[j].spriteName = this.arrowIncompleteSprite;
@@ -394,7 +390,7 @@ public partial class GUIController : MonoBehaviour
 		}
 		// Progress is the fraction of rows drawn as complete. For example, 2 of 3 gives about
 		// 0.667.
-		this.progressBarInfoMissions.value = num / (float)Missions.instance.GetNumMissionsInGroup();
+		this.progressBarInfoMissions.value = completedRows / Missions.instance.GetNumMissionsInGroup();
 	}
 
 	public void OpenPanelInfoRecord()
@@ -435,20 +431,20 @@ public partial class GUIController : MonoBehaviour
 		}
 	}
 
-	public void OpenPanelReward(GUIController.RewardType type)
+	public void OpenPanelReward(RewardType type)
 	{
 		this.panelReward.SetActive(true);
 		Bridge.logScreenGoogleAnalytics("Reward");
 		// Types other than these three only activate the panel.
-		if (type == GUIController.RewardType.Collect)
+		if (type == RewardType.Collect)
 		{
 			this.OpenPanelRewardCL();
 		}
-		else if (type == GUIController.RewardType.Box)
+		else if (type == RewardType.Box)
 		{
 			this.OpenPanelRewardBox();
 		}
-		else if (type == GUIController.RewardType.DailyMission)
+		else if (type == RewardType.DailyMission)
 		{
 			this.OpenPanelRewardDM();
 		}
@@ -572,12 +568,7 @@ public partial class GUIController : MonoBehaviour
 		this.textRewardClItem.gameObject.SetActive(true);
 		this.textRewardClDesc.text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_115");
 		this.textRewardClDesc.gameObject.SetActive(true);
-		this.textRewardClNum.text = string.Concat(new object[]
-		{
-			CollectMission.instance.GetCurrentAmount(),
-			"/",
-			CollectMission.instance.GetMissionAmount()
-		});
+		this.textRewardClNum.text = CollectMission.instance.GetCurrentAmount() + "/" + CollectMission.instance.GetMissionAmount();
 		this.textRewardClNum.gameObject.SetActive(true);
 		this.cameraItemBox.SetActive(true);
 		// As with the daily mission reward, all stage flags start true so no box opening or UseBox
@@ -738,14 +729,14 @@ public partial class GUIController : MonoBehaviour
 	{
 		// The source label is chosen by which panel is active, and the shop is checked before the
 		// start panel.
-		string text = "InGame";
+		string source = "InGame";
 		if (this.panelShop.activeInHierarchy)
 		{
-			text = "Buy_1000";
+			source = "Buy_1000";
 		}
 		else if (this.panelIni.activeInHierarchy)
 		{
-			text = "Video";
+			source = "Video";
 		}
 		// boxItemsGiven gates UseBox, so each opening draws exactly one item. It is set true only
 		// after the switch.
@@ -755,7 +746,7 @@ public partial class GUIController : MonoBehaviour
 			switch (boxItemInfo.item)
 			{
 			case ShopCharacter.BoxItem.Impulse:
-				Bridge.logEventGoogleAnalytics("Safe", text, "Item_SpeedBoost_" + boxItemInfo.amount);
+				Bridge.logEventGoogleAnalytics("Safe", source, "Item_SpeedBoost_" + boxItemInfo.amount);
 				this.boxImpulse.SetActive(true);
 				if (boxItemInfo.amount == 1)
 				{
@@ -767,7 +758,7 @@ public partial class GUIController : MonoBehaviour
 				}
 				break;
 			case ShopCharacter.BoxItem.Shield:
-				Bridge.logEventGoogleAnalytics("Safe", text, "Item_Shield_" + boxItemInfo.amount);
+				Bridge.logEventGoogleAnalytics("Safe", source, "Item_Shield_" + boxItemInfo.amount);
 				this.boxShield.SetActive(true);
 				if (boxItemInfo.amount == 1)
 				{
@@ -779,17 +770,17 @@ public partial class GUIController : MonoBehaviour
 				}
 				break;
 			case ShopCharacter.BoxItem.FullMultiply:
-				Bridge.logEventGoogleAnalytics("Safe", text, "Item_Multiplier_" + boxItemInfo.amount);
+				Bridge.logEventGoogleAnalytics("Safe", source, "Item_Multiplier_" + boxItemInfo.amount);
 				this.boxFullMultiply.SetActive(true);
 				this.textBoxItem.text = boxItemInfo.amount + " " + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_58");
 				break;
 			case ShopCharacter.BoxItem.Coin:
-				Bridge.logEventGoogleAnalytics("Safe", text, "Coins_" + boxItemInfo.amount);
+				Bridge.logEventGoogleAnalytics("Safe", source, "Coins_" + boxItemInfo.amount);
 				this.boxCoin.SetActive(true);
 				this.textBoxItem.text = boxItemInfo.amount + " " + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_59");
 				break;
 			case ShopCharacter.BoxItem.Bill:
-				Bridge.logEventGoogleAnalytics("Safe", text, "Bucks_" + boxItemInfo.amount);
+				Bridge.logEventGoogleAnalytics("Safe", source, "Bucks_" + boxItemInfo.amount);
 				this.boxBill.SetActive(true);
 				if (boxItemInfo.amount == 1)
 				{
@@ -804,38 +795,24 @@ public partial class GUIController : MonoBehaviour
 				// For bikes and skins, amount is an index into players and boxCar (or skins and
 				// boxSkin), so those arrays must line up. Names lose spaces and are lowercased, so
 				// "Red Rider" logs as Bike_redrider.
-				Bridge.logEventGoogleAnalytics("Safe", text, "Bike_" + GameObject.Find("ShopCharacter").GetComponent<ShopCharacter>().players[boxItemInfo.amount].name.Replace(" ", string.Empty).ToLower());
+				Bridge.logEventGoogleAnalytics("Safe", source, "Bike_" + GameObject.Find("ShopCharacter").GetComponent<ShopCharacter>().players[boxItemInfo.amount].name.Replace(" ", string.Empty).ToLower());
 				this.boxCar[boxItemInfo.amount].SetActive(true);
 				this.textBoxItem.text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_116");
 				break;
 			case ShopCharacter.BoxItem.Skin:
-				Bridge.logEventGoogleAnalytics("Safe", text, "Skin_" + GameObject.Find("ShopCharacter").GetComponent<ShopCharacter>().skins[boxItemInfo.amount].name.Replace(" ", string.Empty).ToLower());
+				Bridge.logEventGoogleAnalytics("Safe", source, "Skin_" + GameObject.Find("ShopCharacter").GetComponent<ShopCharacter>().skins[boxItemInfo.amount].name.Replace(" ", string.Empty).ToLower());
 				this.boxSkin[boxItemInfo.amount].SetActive(true);
 				this.textBoxItem.text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_117");
 				break;
 			case ShopCharacter.BoxItem.Superpack_Coins:
-				Bridge.logEventGoogleAnalytics("Safe", text, "Coins_" + boxItemInfo.amount);
+				Bridge.logEventGoogleAnalytics("Safe", source, "Coins_" + boxItemInfo.amount);
 				this.boxPackCoin.SetActive(true);
-				this.textBoxItem.text = string.Concat(new object[]
-				{
-					Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_118"),
-					" ",
-					boxItemInfo.amount,
-					" ",
-					Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_59")
-				});
+				this.textBoxItem.text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_118") + " " + boxItemInfo.amount + " " + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_59");
 				break;
 			case ShopCharacter.BoxItem.Superpack_Bills:
-				Bridge.logEventGoogleAnalytics("Safe", text, "Bucks_" + boxItemInfo.amount);
+				Bridge.logEventGoogleAnalytics("Safe", source, "Bucks_" + boxItemInfo.amount);
 				this.boxPackBill.SetActive(true);
-				this.textBoxItem.text = string.Concat(new object[]
-				{
-					Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_118"),
-					" ",
-					boxItemInfo.amount,
-					" ",
-					Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_61")
-				});
+				this.textBoxItem.text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_118") + " " + boxItemInfo.amount + " " + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_61");
 				break;
 			}
 			this.boxParticles.SetActive(true);

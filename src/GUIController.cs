@@ -390,8 +390,8 @@ public partial class GUIController : MonoBehaviour
 
         if (PatternSystem.instance == null)
         {
-            // A coroutine yielding null does not advance while timeScale is 0 in some cases, so a
-            // fixed-update wait is used instead to keep polling while the game is paused.
+            // If PatternSystem is not created yet, waits one step: a fixed update while paused
+            // (timeScale 0), otherwise one frame.
             if (Time.timeScale == 0)
                 yield return new WaitForFixedUpdate();
             else
@@ -402,7 +402,7 @@ public partial class GUIController : MonoBehaviour
         // example, 45 becomes 0.45.
         while (!PatternSystem.instance.GetLoadingComplete())
         {
-            loadingBar.value = (float)PatternSystem.instance.GetLoadingPercent() / 100.0f;
+            loadingBar.value = PatternSystem.instance.GetLoadingPercent() / 100.0f;
 
             if (Time.timeScale == 0)
                 yield return new WaitForFixedUpdate();
