@@ -122,12 +122,12 @@ public class CollectMission : MonoBehaviour {
 	void SetDeadline(){
 		
 		//Fecha de hoy
-		System.DateTime nowT = new System.DateTime(1, 1, 1, 3, 0, 0, System.DateTimeKind.Local);
+		System.DateTime deadlineTime = new System.DateTime(1, 1, 1, 3, 0, 0, System.DateTimeKind.Local);
 		System.DateTime now = System.DateTime.Now;
 		
 		// A mission started any time on a Monday ends at 03:00 on the following Monday.
 		System.DateTime deadLine = now.AddDays(7);
-		System.DateTime dateDeadline = new System.DateTime(deadLine.Year, deadLine.Month, deadLine.Day, nowT.Hour, nowT.Minute, nowT.Second);
+		System.DateTime dateDeadline = new System.DateTime(deadLine.Year, deadLine.Month, deadLine.Day, deadlineTime.Hour, deadlineTime.Minute, deadlineTime.Second);
 		missionTimeOut = dateDeadline.Ticks;
 		
 		GameData.SaveTimeCollectMission(missionTimeOut);
@@ -152,8 +152,7 @@ public class CollectMission : MonoBehaviour {
 		else{
 			System.TimeSpan timeLeft = GetTimeLeft();
 			// Rounds hours left up to whole days, so 25 hours shows as 2 days.
-			string str = Mathf.CeilToInt(((float)timeLeft.TotalHours/24)) + " " + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_90");
-			return str;
+			return Mathf.CeilToInt(((float)timeLeft.TotalHours/24)) + " " + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_90");
 		}
 	}
 

@@ -651,34 +651,34 @@ public class GameData : MonoBehaviour
         return PlayerPrefs.GetInt("DailyMissionReward");
     }
 
-    public static void SaveDailyMissionSymbol1(string version)
+    public static void SaveDailyMissionSymbol1(string symbol)
     {
-        PlayerPrefs.SetString("DailyMissionSymbol1", version);
+        PlayerPrefs.SetString("DailyMissionSymbol1", symbol);
     }
     public static string LoadDailyMissionSymbol1()
     {
         // Unset symbols read as "0".
         return PlayerPrefs.GetString("DailyMissionSymbol1", "0");
     }
-    public static void SaveDailyMissionSymbol2(string version)
+    public static void SaveDailyMissionSymbol2(string symbol)
     {
-        PlayerPrefs.SetString("DailyMissionSymbol2", version);
+        PlayerPrefs.SetString("DailyMissionSymbol2", symbol);
     }
     public static string LoadDailyMissionSymbol2()
     {
         return PlayerPrefs.GetString("DailyMissionSymbol2", "0");
     }
-    public static void SaveDailyMissionSymbol3(string version)
+    public static void SaveDailyMissionSymbol3(string symbol)
     {
-        PlayerPrefs.SetString("DailyMissionSymbol3", version);
+        PlayerPrefs.SetString("DailyMissionSymbol3", symbol);
     }
     public static string LoadDailyMissionSymbol3()
     {
         return PlayerPrefs.GetString("DailyMissionSymbol3", "0");
     }
-    public static void SaveDailyMissionSymbol4(string version)
+    public static void SaveDailyMissionSymbol4(string symbol)
     {
-        PlayerPrefs.SetString("DailyMissionSymbol4", version);
+        PlayerPrefs.SetString("DailyMissionSymbol4", symbol);
     }
     public static string LoadDailyMissionSymbol4()
     {

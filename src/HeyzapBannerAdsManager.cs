@@ -92,15 +92,15 @@ public class HeyzapBannerAdsManager : MonoBehaviour
                 Debug.Log("hzGetCurrentBannerDimensions false -> " + rect);
                 if (isTablet())
                 {
-                    Rect rect2 = new Rect(0, 0, 0, bannerHeightTablet);
-                    BannerRect = rect2;
-                    lastBannerRect = rect2;
+                    Rect defaultRect = new Rect(0, 0, 0, bannerHeightTablet);
+                    BannerRect = defaultRect;
+                    lastBannerRect = defaultRect;
                 }
                 else
                 {
-                    Rect rect2 = new Rect(0, 0, 0, bannerHeightPhone);
-                    BannerRect = rect2;
-                    lastBannerRect = rect2;
+                    Rect defaultRect = new Rect(0, 0, 0, bannerHeightPhone);
+                    BannerRect = defaultRect;
+                    lastBannerRect = defaultRect;
                 }
             }
 
@@ -111,8 +111,7 @@ public class HeyzapBannerAdsManager : MonoBehaviour
         if (adState == "error")
         {
             Debug.Log("HeyzapBannerAdsManager: error");
-            Rect rect = new Rect();
-            lastBannerRect = BannerRect = rect;
+            lastBannerRect = BannerRect = new Rect();
             ChangeCamerasRect(BannerRect);
             ShowHeyzapBannerAd();
         }

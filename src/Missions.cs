@@ -71,12 +71,12 @@ public class Missions : MonoBehaviour {
         instance = this;
 
 		this.missionsProgress = new Dictionary<string, float> {
-			{totalDistKey, (float) GameData.LoadTotalDistance() },
-			{totalPoliceHitsKey, (float) GameData.LoadTotalPoliceHits() },
-			{totalFullMultiplysKey, (float) GameData.LoadTotalFullMultiplys() },
-			{totalMagicBoxKey, (float) GameData.LoadTotalMagicBoxes() },
-			{totalImpulsesKey, (float) GameData.LoadTotalImpulses() },
-			{totalShieldsKey, (float) GameData.LoadTotalShields() }
+			{totalDistKey, GameData.LoadTotalDistance() },
+			{totalPoliceHitsKey, GameData.LoadTotalPoliceHits() },
+			{totalFullMultiplysKey, GameData.LoadTotalFullMultiplys() },
+			{totalMagicBoxKey, GameData.LoadTotalMagicBoxes() },
+			{totalImpulsesKey, GameData.LoadTotalImpulses() },
+			{totalShieldsKey, GameData.LoadTotalShields() }
 		};
 
 		this.oneRaceMissionsProgress = new Dictionary<string, float> {
@@ -105,12 +105,12 @@ public class Missions : MonoBehaviour {
 	}
 
 	private void StartMissionAttributes() {
-		this.missionsProgress [totalDistKey] = (float)GameData.LoadTotalDistance();
-		this.missionsProgress [totalPoliceHitsKey] = (float)GameData.LoadTotalPoliceHits();
-		this.missionsProgress [totalFullMultiplysKey] = (float)GameData.LoadTotalFullMultiplys();
-		this.missionsProgress [totalMagicBoxKey] = (float)GameData.LoadTotalMagicBoxes();
-		this.missionsProgress [totalImpulsesKey] = (float)GameData.LoadTotalImpulses();
-		this.missionsProgress [totalShieldsKey] = (float)GameData.LoadTotalShields();
+		this.missionsProgress [totalDistKey] = GameData.LoadTotalDistance();
+		this.missionsProgress [totalPoliceHitsKey] = GameData.LoadTotalPoliceHits();
+		this.missionsProgress [totalFullMultiplysKey] = GameData.LoadTotalFullMultiplys();
+		this.missionsProgress [totalMagicBoxKey] = GameData.LoadTotalMagicBoxes();
+		this.missionsProgress [totalImpulsesKey] = GameData.LoadTotalImpulses();
+		this.missionsProgress [totalShieldsKey] = GameData.LoadTotalShields();
 
 		ResetMissionAttributes ();
 	}
@@ -163,15 +163,14 @@ public class Missions : MonoBehaviour {
 				maxIndex = missions.Count;
 			}
 
-			// Despite its name, this becomes true when any mission in the group is still
-			// unfinished.
-			bool allDone = false;
+			// Becomes true when any mission in the group is still unfinished.
+			bool anyPending = false;
 			for (int n = minIndex; n < maxIndex; n++) 
             {
 				MissionData mission = missions[n];
 				if (!GameData.LoadMissionDone(n))
                 {
-					allDone = true;
+					anyPending = true;
 
 					// Single-race goals are checked during play, upgrade goals outside of it;
 					// multi-race goals are checked in both cases.
@@ -200,7 +199,7 @@ public class Missions : MonoBehaviour {
 			}
 
 			// The group is completed only when every mission in it is saved as done.
-			if (!allDone)
+			if (!anyPending)
 				this.GroupCompleted(); 
 
 		}

@@ -125,14 +125,14 @@ public class SettingMaterial : MonoBehaviour
                 if (Math.Abs(offset.x - maxOffsetX * dir) < 5f && UnityEngine.Random.Range(0f, 100f) < changeOffsetXOdds)
                     dir = UnityEngine.Random.Range(-1f, 2f);
 
-                float newDir = maxOffsetX * dir;
+                float targetOffsetX = maxOffsetX * dir;
 
                 // Steps of inc per tick. When the gap to the target is inc or less, offset.x stays
                 // put instead of overshooting back and forth. At 0.5 per 0.1 s tick it moves 5
                 // units a second, so a gap of 100 takes about 20 s.
-                if (offset.x + inc < newDir)
+                if (offset.x + inc < targetOffsetX)
                     offset.x += inc;
-                else if (offset.x - inc > newDir)
+                else if (offset.x - inc > targetOffsetX)
                     offset.x -= inc;
 				
 				// Offset changes every tick, but materials are written at most every 0.2 s.
@@ -163,14 +163,14 @@ public class SettingMaterial : MonoBehaviour
         skyboxBlend = 0f;
         brightness = brightnessIni;
 
-        // x is how far the fog red channel has drifted from its start. Adding it to all three
+        // fogDrift is how far the fog red channel has drifted from its start. Adding it to all three
         // channels restores red exactly and shifts green and blue by the same amount, because the
         // fades move all three together.
-        float x = fogIniR - RenderSettings.fogColor.r;
+        float fogDrift = fogIniR - RenderSettings.fogColor.r;
 
-        RenderSettings.fogColor = new Color(RenderSettings.fogColor.r + x,
-                                             RenderSettings.fogColor.g + x,
-                                             RenderSettings.fogColor.b + x);
+        RenderSettings.fogColor = new Color(RenderSettings.fogColor.r + fogDrift,
+                                             RenderSettings.fogColor.g + fogDrift,
+                                             RenderSettings.fogColor.b + fogDrift);
 
         clouds.startColor = new Color(1f, 1f, 1f, cloudsAlpha);
 
@@ -233,8 +233,8 @@ public class SettingMaterial : MonoBehaviour
                 nightTime = -1;
 
                 // The int Range excludes 3, so 0 (Rain) comes one time in three and 1 (Snow) two
-                // times in three. This relies on the enum values 0 and 1.
-                nightMode = (Weather)(UnityEngine.Random.Range(0, 3) == 0 ? 0 : 1);
+                // times in three.
+                nightMode = UnityEngine.Random.Range(0, 3) == 0 ? Weather.Rain : Weather.Snow;
 
                 // At nightfall inside a tunnel, weather is held back. doingTunnel makes the tunnel
                 // block below switch it on once the player leaves.
